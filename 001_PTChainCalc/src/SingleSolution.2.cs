@@ -5,10 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using PTChainCalc.Calculation;
 using PTChainCalc.Classes;
-using PTChainCalc.DataAccess;
 using PTChainCalc.DataClasses;
-using PTChainCalc.Export;
-using PTChainCalc.FileAccess;
 using PTChainCalc.InputValidators;
 using PTChainCalc.Utilities;
 

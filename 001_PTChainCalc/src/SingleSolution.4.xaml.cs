@@ -4,7 +4,6 @@ using System.Windows.Input;
 using PTChainCalc.Calculation;
 using System.Data;
 using CarlosAg.ExcelXmlWriter;
-using PTChainCalc.Functionalities;
 using PTChainCalc.Classes;
 using System.Windows.Controls;
 using PTChainCalc.PdfReports;

@@ -52,7 +52,7 @@ namespace PTChainCalc.PdfReports
             Font f7 = new Font(bf, 7);
             Font f12 = new Font(bf, 12);
             Font f8b = new Font(bf, 8, Font.BOLD);
-            Font f8bred = new Font(bf, 8, Font.BOLD, Color.RED );
+            Font f8bred = new Font(bf, 8, Font.BOLD, BaseColor.Red );
             doc.PageCount = 1;
             // The background is stretched to the full A4 size and placed at 0,0 after the body, so
             // it lands on the current page.
@@ -322,7 +322,7 @@ namespace PTChainCalc.PdfReports
             Font f10 = new Font(bf, 10);
             Font f12 = new Font(bf, 12);
             Font f8b = new Font(bf, 8, Font.BOLD);
-            Font f8bred = new Font(bf, 8, Font.BOLD, Color.RED);
+            Font f8bred = new Font(bf, 8, Font.BOLD, BaseColor.Red);
             doc.PageCount = 1;
 
             Image gif = Image.GetInstance(AppDomain.CurrentDomain.BaseDirectory + "images/BackGround.gif");
@@ -390,7 +390,7 @@ namespace PTChainCalc.PdfReports
             
             cellb = new PdfPCell();
             left = new PdfPTable (2);
-            left.DefaultCell.BorderColor = Color.BLUE;
+            left.DefaultCell.BorderColor = BaseColor.Blue;
             cellb = new PdfPCell();
             cellb.BorderWidth = 0;
             cellb.Colspan = 2;
@@ -441,7 +441,7 @@ namespace PTChainCalc.PdfReports
             }
 
             right = new PdfPTable(2);
-            right.DefaultCell.BorderColor = Color.BLUE;
+            right.DefaultCell.BorderColor = BaseColor.Blue;
             // Sprocket blocks split 70/30 between the data table and the drawing. Chain and
             // bushing blocks keep the default equal split.
             right.SetWidths(widths5);
@@ -490,7 +490,7 @@ namespace PTChainCalc.PdfReports
             }
             
             right = new PdfPTable(2);
-            right.DefaultCell.BorderColor = Color.BLUE;
+            right.DefaultCell.BorderColor = BaseColor.Blue;
             cellb = new PdfPCell();
             cellb.BorderWidth = 0;
             cellb.Colspan = 2;
@@ -536,7 +536,7 @@ namespace PTChainCalc.PdfReports
             }
 
             right = new PdfPTable(2);
-            right.DefaultCell.BorderColor = Color.BLUE;
+            right.DefaultCell.BorderColor = BaseColor.Blue;
             right.SetWidths(widths5);
             cellb = new PdfPCell();
             cellb.BorderWidth = 0;
@@ -586,7 +586,7 @@ namespace PTChainCalc.PdfReports
             }
             
             right = new PdfPTable(2);
-            right.DefaultCell.BorderColor = Color.BLUE;
+            right.DefaultCell.BorderColor = BaseColor.Blue;
             cellb = new PdfPCell();
             cellb.BorderWidth = 0;
             cellb.Colspan = 2;
@@ -964,7 +964,7 @@ namespace PTChainCalc.PdfReports
                 cell = new PdfPCell();
                 cell.PaddingBottom = 1;
                 cell.PaddingTop = 1;
-                cell.BorderColor = Color.BLUE;
+                cell.BorderColor = BaseColor.Blue;
                 p1 = new Phrase (tbl.Rows[i]["left"].ToString(), f7);
                 cell.Phrase = p1;
                 tun.AddCell(cell);
@@ -972,7 +972,7 @@ namespace PTChainCalc.PdfReports
                 cell = new PdfPCell();
                 cell.PaddingBottom = 1;
                 cell.PaddingTop = 1;
-                cell.BorderColor = Color.BLUE;
+                cell.BorderColor = BaseColor.Blue;
                 p1 = new Phrase (tbl.Rows[i]["right"].ToString(), f7);
                 cell.Phrase = p1;
                 tun.AddCell(cell);
