@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using System.Windows.Threading;
 using System.IO;
 using Path = System.IO.Path;
 using System.Net;
@@ -74,6 +75,17 @@ namespace PTChainCalc
             ManipulatingMessages m = new ManipulatingMessages(false);
             LanguageManager.FillTranslations(wMainWindow);
 
+            // The automatic update check runs once, a few seconds after the menu opens.
+            DispatcherTimer updateTimer = new DispatcherTimer();
+            updateTimer.Interval = TimeSpan.FromSeconds(5);
+            updateTimer.Tick += updateTimer_Tick;
+            updateTimer.Start();
+        }
+
+        private void updateTimer_Tick(object sender, EventArgs e)
+        {
+            ((DispatcherTimer)sender).Stop();
+            startUpdate();
         }
 
 

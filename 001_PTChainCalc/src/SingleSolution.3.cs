@@ -109,13 +109,14 @@ namespace PTChainCalc {
             // Correction values are filled in before solving.
             fillCorrectionValues();
 
-            // The standard and calculated choices both run the standard solver. Any other text,
-            // which is expected to be a strand count, runs startSolve and becomes part of its SQL.
+            // The standard choice runs the standard solver and the calculated choice searches the
+            // strand count. Any other text, which is expected to be a strand count, runs startSolve
+            // and becomes part of its SQL.
             if ((cmbNS.Text == std) || (cmbNS.Text == "Standard")) {
                 startSolveStandard();
             }
             if ((cmbNS.Text == calc) || (cmbNS.Text == "Calculated")) {
-                startSolveStandard();
+                startSolveCalculated();
             }
             if (! ((cmbNS.Text == std) || (cmbNS.Text == calc) || (cmbNS.Text == "Standard") || (cmbNS.Text == "Calculated"))) {
                 startSolve();

@@ -201,7 +201,7 @@ namespace PTChainCalcUpdate
                 comm.Parameters.AddWithValue("@ver", newVer);
                 comm.ExecuteNonQuery();
                 //write ver.ini
-                string verIni = AppDomain.CurrentDomain.BaseDirectory + "ver.ini";
+                string verIni = location + "\\ver.ini";
                 File.WriteAllText(verIni, newVer.ToString());
 
             }

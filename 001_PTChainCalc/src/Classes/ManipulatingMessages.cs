@@ -218,7 +218,7 @@ namespace PTChainCalc.Classes
             {
                 while (dr.Read())
                 {
-                    local_ids.Add(dr["recordid"]);
+                    local_ids.Add(dr["recordid"].ToString());
                 }
             }
             dr.Close();
