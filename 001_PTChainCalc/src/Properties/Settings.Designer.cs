@@ -39,7 +39,7 @@ namespace PTChainCalc.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost/Service/")]
         public string ServiceUrl {
             get {
                 return ((string)(this["ServiceUrl"]));
