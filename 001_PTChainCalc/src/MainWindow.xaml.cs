@@ -211,13 +211,13 @@ namespace PTChainCalc
 
         private void lblLng_MouseUp(object sender, MouseEventArgs e)
         {
-            lblUnits.Cursor = CursorFactory.InitWorkingAniCursor();
+            lblLng.Cursor = CursorFactory.InitWorkingAniCursor();
 
             int currentLanguage = PTChainCalc.Properties.Settings.Default.lngId;
 
             ChangeLanguage lngChange = new ChangeLanguage();
             lngChange.ShowDialog();
-            lblUnits.Cursor = Cursors.Hand;
+            lblLng.Cursor = Cursors.Hand;
 
             int newLanguage = PTChainCalc.Properties.Settings.Default.lngId;
 

@@ -75,7 +75,6 @@ namespace PTChainCalc
         #region Events
         /// <summary>
         /// Rebuilds the factor from all controls each time, so the order of clicks does not matter.
-        /// rbAdd11 has no Checked handler, so the factor resets to 1 only after a later event.
         /// </summary>
         protected void SelectedFactor(object sender, RoutedEventArgs e)
         {
@@ -122,7 +121,6 @@ namespace PTChainCalc
         {
             SelectedSF = -1;
             this.DialogResult = false;
-            // addsf is null if no factor event ever ran and nothing was restored.
             ServiceFactorData.addsf.Clear();
             for (int i = 1; i <= 5; i++)
             {

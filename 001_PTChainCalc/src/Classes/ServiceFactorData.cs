@@ -8,6 +8,6 @@ namespace PTChainCalc.Classes
     static class ServiceFactorData
     {
         public static string sf;
-        public static ArrayList addsf;
+        public static ArrayList addsf = new ArrayList();
     }
 }
