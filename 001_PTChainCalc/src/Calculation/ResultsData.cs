@@ -41,19 +41,7 @@ namespace PTChainCalc.Calculation
         public string recDesignLimits { get; set; }
         public double Price { get; set; }
         public string PriceIndex { get; set; }
-
-        private string _gridMessages = "";
-        public string gridMessages
-        {
-            get { return _gridMessages; }
-            set { _gridMessages = value; }
-        }
-
-        private string _detailMessages = "";
-        public string detailMessages
-        {
-            get { return _detailMessages; }
-            set { _detailMessages = value; }
-        }
+        public string gridMessages { get; set; } = "";
+        public string detailMessages { get; set; } = "";
     }
 }
