@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Data;
 using System.Data.OleDb;
 using System.IO;
@@ -25,7 +26,7 @@ namespace PTChainCalc
             string picture = getMessagePicture();
             if (picture == null)
             {
-                Loaded += delegate { showMainWindow(); };
+                Loaded += delegate { Close(); };
                 return;
             }
             BitmapImage bmp = new BitmapImage();
@@ -74,16 +75,15 @@ namespace PTChainCalc
             return true;
         }
 
-        private void showMainWindow()
+        private void Window_Closing(object sender, CancelEventArgs e)
         {
             MainWindow mainWindow = new MainWindow();
             mainWindow.Show();
-            Close();
         }
 
         private void Window_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            showMainWindow();
+            Close();
             e.Handled = true;
         }
     }

@@ -175,7 +175,7 @@ namespace PTChainCalc
             tbsInt[1] = tbDriveRmax;
             #endregion work with textboxes
 
-            vTabData = Calculation.Calculation.getViewForCalculation("select ltrim(rtrim(dsgn)) as dsgn, price from tabdata_m");
+            vTabData = Calculation.Calculation.getViewForCalculation("select ltrim(rtrim(tabdata_m.dsgn)) as dsgn, price from tabdata_m");
             vStockItems = Calculation.Calculation.getViewForCalculation("select * from StockItems");
 
             makeStep1();
@@ -872,7 +872,7 @@ namespace PTChainCalc
                             break;
                         }
                 }
-                str = "select dcount('ID', 'ChainDimensions', 'chaintype = ''" + vTypes[i]["ID"] + "'' and visible = -1') as maxrows";
+                str = "select count(*) as maxrows from ChainDimensions where chaintype = '" + vTypes[i]["ID"] + "' and visible = -1";
                 maxRows = int.Parse(Utilities.Utilities.getOneDatabaseValue(str, "maxrows").ToString());
 
                 str = "select * from ChainDimensions where chaintype = '" + vTypes[i]["ID"] + "' and visible = -1";
@@ -1015,6 +1015,10 @@ namespace PTChainCalc
                         }
                         tb_L = tb_ChLinks * Utilities.Utilities.ConvertToDouble(vDimensions[j]["pitch"].ToString());
                         tb_C = Calculation.Calculation.getCenterDistance(tb_ChLinks, tb_z1, tb_z2, Utilities.Utilities.ConvertToDouble(vDimensions[j]["pitch"].ToString()));
+                        if (Properties.Settings.Default.ImperialUnits)
+                        {
+                            tb_C = UnitConverter.ConvertInchToMM(tb_C);
+                        }
                         if (rbEntered.IsChecked.Value && tbCD.Text != "")
                         {
                             if (inp.CenterDistanceTolPlus != null && tb_C > inp.CenterDistance * (1 + inp.CenterDistanceTolPlus / 100))
@@ -1025,10 +1029,6 @@ namespace PTChainCalc
                             {
                                 continue;
                             }
-                        }
-                        if (Properties.Settings.Default.ImperialUnits)
-                        {
-                            tb_C = UnitConverter.ConvertInchToMM(tb_C);
                         }
 
                         K9 = Utilities.Utilities.ConvertToDouble(vTypes[i]["ChainTypeCoef"].ToString());
@@ -2382,7 +2382,7 @@ namespace PTChainCalc
             PdfReports.PdfReports.pdfSingleSolution(detailsTable, res.ChainDsgn, res.DriveRDsgn, res.DriveNDsgn, tbShaftDriver.Text, tbShaftDriven.Text, vMessages);
             if (PdfReports.PdfReports.err)
             {
-                vMessages.RowFilter = "id = 60";
+                vMessages.RowFilter = "id = 87";
                 MessageBox.Show(vMessages[0]["txt"].ToString(), Title, MessageBoxButton.OK, MessageBoxImage.Warning);
             }
             e.Handled = true;

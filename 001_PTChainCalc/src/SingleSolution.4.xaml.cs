@@ -588,7 +588,7 @@ namespace PTChainCalc
             // call.
             if (PdfReports.PdfReports.err)
             {
-                this.vMessages.RowFilter = "id = 60";
+                this.vMessages.RowFilter = "id = 87";
                 MessageBox.Show(vMessages[0]["txt"].ToString(), this.Title, MessageBoxButton.OK, MessageBoxImage.Warning);
             }
             
@@ -608,7 +608,7 @@ namespace PTChainCalc
             {
                 // A LIKE pattern with a trailing % matches any product code that starts with this
                 // prefix.
-                this.vStockItems.RowFilter = "product like 'PHC " + strSelectedDimen + "-" + this.cmbNS.Text + "%' and qty <> '0'";
+                this.vStockItems.RowFilter = "product like 'PHC " + strSelectedDimen + "-" + this.cmbNS.Text.Trim() + "%' and qty <> '0'";
             }
             else {
                 this.vStockItems.RowFilter = "product like 'PHC " + strSelectedDimen + "-%' and qty <> '0'";
@@ -651,7 +651,7 @@ namespace PTChainCalc
                 // "PHS 08B-1-19" (length 12), positions 11–12 give "19" and position 10 is "-", so
                 // the product is kept. For "…-119", position 10 is "1", so the product is dropped
                 // and 19 does not match 119.
-                this.vStockItems.RowFilter = "product like 'PHS " + strSelectedDimen + "-" + this.cmbNS.Text +
+                this.vStockItems.RowFilter = "product like 'PHS " + strSelectedDimen + "-" + this.cmbNS.Text.Trim() +
                                               "%' and substring(product, len(product) - " + (int.Parse(this.cmbDriveR.Text.Length.ToString()) - 1).ToString() + ", " +
                                                 this.cmbDriveR.Text.Length + ") = '" + this.cmbDriveR.Text + "' and substring(product, len(product) - " + int.Parse(this.cmbDriveR.Text.Length.ToString()).ToString() + ", 1) not in ('0', '1', '2', '3', '4', '5', '6', '7', '8', '9') and qty <> '0'";
             }

@@ -30,7 +30,7 @@ namespace PTChainCalc
 				// are left out.
 				this.vStockItems.RowFilter = ("product like 'PHS "
 				+ this.escapeQuotes(this.strSelectedDimen) + "-"
-				+ this.escapeQuotes(this.cmbNS.Text) + "%' and substring(product, len(product) - "
+				+ this.escapeQuotes(this.cmbNS.Text.Trim()) + "%' and substring(product, len(product) - "
 				+ (int.Parse(this.cmbDriveN.Text.Length.ToString()) - 1) + ", "
 				+ this.cmbDriveN.Text.Length + ") = '"
 				+ this.escapeQuotes(this.cmbDriveN.Text) + "' and substring(product, len(product) - "

@@ -40,7 +40,7 @@ using PTChainCalc.InputValidators;
         private DataView vMessages = Utilities.Utilities.getMessages(Properties.Settings.Default.lngId);
         private DataView vTypes;
         private DataView vDimensions;
-        private DataView vTabData = Calculation.Calculation.getViewForCalculation("select ltrim(rtrim(dsgn)) as dsgn, price from tabdata_m");
+        private DataView vTabData = Calculation.Calculation.getViewForCalculation("select ltrim(rtrim(tabdata_m.dsgn)) as dsgn, price from tabdata_m");
         private DataView vPFriction;
         private DataView vBPressure;
         private DataView vSafetyS;

@@ -244,10 +244,10 @@ namespace PTChainCalcUpdate
                 {
                     p.Kill();
                 }
-                //destination folder is selected
-                startUpdate(fbd.SelectedPath);
                 //copy all other files into the new folder
                 copyNonUpdateFiles(fbd.SelectedPath);
+                //destination folder is selected
+                startUpdate(fbd.SelectedPath);
             }
 
             e.Handled = true;

@@ -22,7 +22,7 @@ namespace PTChainCalc.Utilities
         public static string getOneDatabaseValue(string sql, string columnName)
         {
             DataView view = Calculation.Calculation.getViewForCalculation(sql);
-            return view[0][columnName].ToString();
+            return view.Count == 0 ? "" : view[0][columnName].ToString();
         }
 
         public static double ConvertToDouble(string s)
