@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 
 namespace PTChainCalc.Classes
 {
@@ -52,15 +51,14 @@ namespace PTChainCalc.Classes
 
         /// <summary>
         /// Replaces the pitch in mm inside the brackets of a dimension name, e.g. "40-1 (12.7)",
-        /// with the pitch in inches. A name without a bracketed number is returned unchanged.
+        /// with the pitch in inches.
         /// </summary>
         public static string getInchDimension(string metricDimensionName)
         {
-            Match m = Regex.Match(metricDimensionName, @"\(\s*([0-9]+(?:[.,][0-9]+)?)\s*\)");
-            if (!m.Success)
-                return metricDimensionName;
-            double inch = Math.Round(ConvertMMToInch(Utilities.Utilities.ConvertToDouble(m.Groups[1].Value)), 3);
-            return metricDimensionName.Substring(0, m.Index) + "(" + inch.ToString() + ")" + metricDimensionName.Substring(m.Index + m.Length);
+            int start = metricDimensionName.IndexOf("(");
+            int end = metricDimensionName.IndexOf(")", start);
+            double inch = Math.Round(ConvertMMToInch(Utilities.Utilities.ConvertToDouble(metricDimensionName.Substring(start + 1, end - start - 1))), 3);
+            return metricDimensionName.Substring(0, start + 1) + inch.ToString() + metricDimensionName.Substring(end);
         }
     }
 }

@@ -2,8 +2,7 @@
 -- MakeDatabase.ps1 creates an empty Jet 4.0 file and runs the statements here one by one
 -- through the Jet OLE DB provider (ANSI-92 mode).
 -- Splitting rule: a statement ends with ';' at the end of a line. Lines whose first
--- non-blank characters are '--' are comments. A statement whose comment lines hold the word
--- optional in square brackets may fail with a warning only. String literals never span lines.
+-- non-blank characters are '--' are comments. String literals never span lines.
 -- Data: a small working set for the calculators: eight chain types (D = BS/ISO 606 B series and
 -- B = ANSI, four sizes each with 1 to 3 strands; M, F, A, I, L and C, one size each), the
 -- sprockets, bushes, coefficient grids, texts in English (lng_id 1) and Czech (lng_id 3).
@@ -35,17 +34,10 @@ CREATE TABLE [table] (tab_id LONG NOT NULL, flds TEXT(255), tabdesc_id LONG, CON
 CREATE TABLE tabdesc_lng (tabdesc_id LONG NOT NULL, lng_id LONG NOT NULL, tc1 TEXT(50), tc2 TEXT(50), tc3 TEXT(50), tc4 TEXT(50), tc5 TEXT(50), tc6 TEXT(50), tc7 TEXT(50), tc8 TEXT(50), tc9 TEXT(50), tc10 TEXT(50), tc11 TEXT(50), tc12 TEXT(50), tc13 TEXT(50), tc14 TEXT(50), tc15 TEXT(50), tc16 TEXT(50), tc17 TEXT(50), tc18 TEXT(50), tc19 TEXT(50), tc20 TEXT(50), tc21 TEXT(50), tc22 TEXT(50), tc23 TEXT(50), tc24 TEXT(50), tc25 TEXT(50), tc26 TEXT(50), tc27 TEXT(50), CONSTRAINT pktabdesc_lng PRIMARY KEY (tabdesc_id, lng_id));
 CREATE TABLE table_lng (tab_id LONG NOT NULL, lng_id LONG NOT NULL, [description] TEXT(255), CONSTRAINT pktable_lng PRIMARY KEY (tab_id, lng_id));
 CREATE TABLE StockItems (Product TEXT(60), PCC TEXT(10), Qty TEXT(20));
-CREATE TABLE SpeedIncreaseRatio (id LONG NOT NULL, lng_id LONG NOT NULL, sir TEXT(100), CONSTRAINT pkSpeedIncreaseRatio PRIMARY KEY (id, lng_id));
-CREATE TABLE TypesOfPrimeMover (id LONG NOT NULL, lng_id LONG NOT NULL, [Soft starts] TEXT(100), [Heavy starts] TEXT(100), CONSTRAINT pkTypesOfPrimeMover PRIMARY KEY (id, lng_id));
-CREATE TABLE TypesOfDrivenMachine (id LONG NOT NULL, lng_id LONG NOT NULL, [Light Duty] TEXT(100), [Medium Duty] TEXT(100), [Heavy Duty] TEXT(100), [Extra Heavy Duty] TEXT(100), CONSTRAINT pkTypesOfDrivenMachine PRIMARY KEY (id, lng_id));
-CREATE TABLE hPerDay (DrivenMachineId LONG NOT NULL, PrimeMoverId LONG NOT NULL, [10 and under] DOUBLE, [Over 10 to 16] DOUBLE, [Over 16] DOUBLE, [10 and underS] DOUBLE, [Over 10 to 16S] DOUBLE, [Over 16S] DOUBLE, CONSTRAINT pkhPerDay PRIMARY KEY (DrivenMachineId, PrimeMoverId));
 
 -- ---------------------------------------------------------------- saved queries
 -- ChainsDimensions: the power-ratings view of ChainDimensions, keyed by chain type.
 CREATE VIEW ChainsDimensions AS SELECT chaintype AS id, [name], pitch, numrows, K1, K2, powercorr, ord FROM ChainDimensions WHERE visible = TRUE;
--- v_hPerDay: service factor per driven-machine duty (1-4), start type (1-2) and hours a day,
--- for the old service-factor window. [optional]
-CREATE VIEW v_hPerDay AS SELECT DrivenMachineType.id, DrivenMachineType.lng_id, PrimeMoverType.id, PrimeMoverType.lng_id, hPerDay.[10 and under], hPerDay.[Over 10 to 16], hPerDay.[Over 16], hPerDay.[10 and underS], hPerDay.[Over 10 to 16S], hPerDay.[Over 16S] FROM (hPerDay INNER JOIN TypesOfDrivenMachine AS DrivenMachineType ON hPerDay.DrivenMachineId = DrivenMachineType.id) INNER JOIN TypesOfPrimeMover AS PrimeMoverType ON hPerDay.PrimeMoverId = PrimeMoverType.id;
 
 -- ---------------------------------------------------------------- languages and versions
 INSERT INTO [Language] VALUES (1, 'English');
@@ -1483,25 +1475,3 @@ INSERT INTO StockItems (Product, PCC, Qty) VALUES ('PHS 40-1A19', 'C', '7');
 INSERT INTO StockItems (Product, PCC, Qty) VALUES ('PHS 40-1A57', 'C', '2');
 INSERT INTO StockItems (Product, PCC, Qty) VALUES ('PHF TB1108X25MM', 'P', '20');
 INSERT INTO StockItems (Product, PCC, Qty) VALUES ('PHF TB2012X40MM', 'P', '8');
-
--- ---------------------------------------------------------------- old service-factor window (English only)
-INSERT INTO SpeedIncreaseRatio VALUES (1, 1, '1.00 to 1.24: add 0.0');
-INSERT INTO SpeedIncreaseRatio VALUES (2, 1, '1.25 to 1.74: add 0.1');
-INSERT INTO SpeedIncreaseRatio VALUES (3, 1, '1.75 to 2.49: add 0.2');
-INSERT INTO SpeedIncreaseRatio VALUES (4, 1, '2.50 to 3.49: add 0.3');
-INSERT INTO SpeedIncreaseRatio VALUES (5, 1, '3.50 and over: add 0.4');
-INSERT INTO TypesOfPrimeMover VALUES (1, 1, 'AC motors: normal torque, squirrel cage', 'AC motors: high torque, slip ring');
-INSERT INTO TypesOfPrimeMover VALUES (2, 1, 'DC motors: shunt wound, multi-cylinder engines', 'DC motors: series or compound wound, single-cylinder engines');
-INSERT INTO TypesOfDrivenMachine VALUES (1, 1, 'Agitators for liquids', 'Belt conveyors, uneven load', 'Bucket elevators', 'Crushers');
-INSERT INTO TypesOfDrivenMachine VALUES (2, 1, 'Blowers and fans up to 7.5 kW', 'Machine tools', 'Piston compressors', 'Hammer mills');
-INSERT INTO TypesOfDrivenMachine VALUES (3, 1, 'Centrifugal pumps', 'Printing machinery', 'Sawmill machinery', 'Hoists');
-INSERT INTO TypesOfDrivenMachine VALUES (4, 1, 'Light conveyors, even load', 'Rotary screens', 'Textile machinery', 'Rubber calenders and mills');
--- hPerDay: the S columns hold the factor for a speed-increasing drive (+0.1)
-INSERT INTO hPerDay VALUES (1, 1, 1, 1.1, 1.2, 1.1, 1.2, 1.3);
-INSERT INTO hPerDay VALUES (1, 2, 1.1, 1.2, 1.3, 1.2, 1.3, 1.4);
-INSERT INTO hPerDay VALUES (2, 1, 1.1, 1.2, 1.3, 1.2, 1.3, 1.4);
-INSERT INTO hPerDay VALUES (2, 2, 1.2, 1.3, 1.4, 1.3, 1.4, 1.5);
-INSERT INTO hPerDay VALUES (3, 1, 1.2, 1.3, 1.4, 1.3, 1.4, 1.5);
-INSERT INTO hPerDay VALUES (3, 2, 1.4, 1.5, 1.6, 1.5, 1.6, 1.7);
-INSERT INTO hPerDay VALUES (4, 1, 1.3, 1.4, 1.5, 1.4, 1.5, 1.6);
-INSERT INTO hPerDay VALUES (4, 2, 1.5, 1.6, 1.8, 1.6, 1.7, 1.9);
