@@ -75,7 +75,7 @@ namespace PTChainCalcUpdate
                 vMessages.RowFilter = "id = 114";
                 lblProgress.Content = vMessages[0]["txt"].ToString();
 
-                downloadFile("http://www.chaincalc-updates.example/CalcDownload/ChainCalcUpdate.zip", srcDir + "\\ChainCalcUpdate.zip");
+                downloadFile("https://www.chaincalc-updates.example/CalcDownload/ChainCalcUpdate.zip", srcDir + "\\ChainCalcUpdate.zip");
                 extractZipFile(srcDir, "ChainCalcUpdate.zip");
 
                 vMessages.RowFilter = "id = 115";
@@ -92,29 +92,20 @@ namespace PTChainCalcUpdate
         private void downloadFile(string weburl, string clientfolder)
         {
             HttpWebRequest wrGETURL = (HttpWebRequest)WebRequest.Create(weburl);
-            HttpWebResponse myWebResponse = (HttpWebResponse)wrGETURL.GetResponse();
-            Stream objStream = myWebResponse.GetResponseStream();
-
-            byte[] buffer = new byte[10000000];
-
-            long dataToRead = buffer.Length;
-            int offset = 0;
-            while (dataToRead > 0)
+            using (HttpWebResponse myWebResponse = (HttpWebResponse)wrGETURL.GetResponse())
+            using (Stream objStream = myWebResponse.GetResponseStream())
+            using (FileStream fs = new FileStream(clientfolder, FileMode.Create, FileAccess.Write))
             {
-                int readBytes = objStream.Read(buffer, offset, (int)dataToRead);
-                // check for end of stream
-                if (readBytes == 0) break;
-                // to go on
-                offset += readBytes;
-                dataToRead -= readBytes;
+                byte[] buffer = new byte[10000000];
+
+                while (true)
+                {
+                    int readBytes = objStream.Read(buffer, 0, buffer.Length);
+                    // check for end of stream
+                    if (readBytes == 0) break;
+                    fs.Write(buffer, 0, readBytes);     // сохранение буфера в файл
+                }
             }
-
-            FileStream fs = new FileStream(clientfolder, FileMode.Create, FileAccess.Write);
-            fs.Write(buffer, 0, offset);     // сохранение буфера в файл
-
-            objStream.Close();
-            fs.Close();
-            fs.Dispose();
 
             GC.Collect();
         }
@@ -122,38 +113,41 @@ namespace PTChainCalcUpdate
         private void extractZipFile(string dir, string fName)
         {
             byte[] buffer = new byte[2048];
-            ZipInputStream zIN = new ZipInputStream(new FileStream(makePath(dir, fName), FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
-            ZipEntry ent = null;
-            while (!mustStop)
+            using (ZipInputStream zIN = new ZipInputStream(new FileStream(makePath(dir, fName), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
-                ent = zIN.GetNextEntry();
-                if (ent == null)
-                    return;
-
-                string entPath = makeEntryPath(dir, ent.Name);
-
-                if (ent.IsDirectory)
+                ZipEntry ent = null;
+                while (!mustStop)
                 {
-                    Directory.CreateDirectory(entPath);
-                    continue;
+                    ent = zIN.GetNextEntry();
+                    if (ent == null)
+                        return;
+
+                    string entPath = makeEntryPath(dir, ent.Name);
+
+                    if (ent.IsDirectory)
+                    {
+                        Directory.CreateDirectory(entPath);
+                        continue;
+                    }
+
+                    int l = 0;
+                    long totalLength = ent.Size;
+
+                    makeDirs(dir, ent.Name);
+
+                    using (FileStream fileOut = new FileStream(entPath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                    {
+                        int siz = 0;
+                        while (!mustStop && (siz = zIN.Read(buffer, 0, buffer.Length)) > 0)
+                        {
+                            l += siz;
+
+                            fileOut.Write(buffer, 0, siz);
+                        }
+
+                        fileOut.Flush();
+                    }
                 }
-
-                int l = 0;
-                long totalLength = ent.Size;
-
-                makeDirs(dir, ent.Name);
-
-                FileStream fileOut = new FileStream(entPath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-                int siz = 0;
-                while (!mustStop && (siz = zIN.Read(buffer, 0, buffer.Length)) > 0)
-                {
-                    l += siz;
-
-                    fileOut.Write(buffer, 0, siz);
-                }
-
-                fileOut.Flush();
-                fileOut.Close();
             }
         }
 
@@ -189,7 +183,7 @@ namespace PTChainCalcUpdate
 
         private void changeToNewVersion(string location)
         {
-            downloadFile("http://www.chaincalc-updates.example/CalcDownload/UpdVersionChains.txt", System.IO.Path.GetTempPath() + "UpdVersionChains.txt");
+            downloadFile("https://www.chaincalc-updates.example/CalcDownload/UpdVersionChains.txt", System.IO.Path.GetTempPath() + "UpdVersionChains.txt");
             int newVer = getNewVersion(System.IO.Path.GetTempPath() + "UpdVersionChains.txt");
 
             conn = new OleDbConnection(@"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + location + "\\PTChainsCalc.mdb");
@@ -204,9 +198,6 @@ namespace PTChainCalcUpdate
                 string verIni = location + "\\ver.ini";
                 File.WriteAllText(verIni, newVer.ToString());
 
-            }
-            catch (Exception)
-            {
             }
             finally { conn.Close(); conn = new OleDbConnection(@"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + AppDomain.CurrentDomain.BaseDirectory + "PTChainsCalc.mdb"); }
         }
@@ -257,7 +248,7 @@ namespace PTChainCalcUpdate
         {
             try
             {
-                downloadFile("http://www.chaincalc-updates.example/CalcDownload/NonUpdateFilesChains.txt", System.IO.Path.GetTempPath() + "NonUpdateFilesChains.txt");
+                downloadFile("https://www.chaincalc-updates.example/CalcDownload/NonUpdateFilesChains.txt", System.IO.Path.GetTempPath() + "NonUpdateFilesChains.txt");
 
                 ArrayList nonUpdFiles = new ArrayList();
                 nonUpdFiles = getNonUpdateFiles(System.IO.Path.GetTempPath() + "NonUpdateFilesChains.txt");

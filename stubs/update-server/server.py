@@ -9,9 +9,11 @@ list and the commercial-message service. It answers on one port whatever the hos
   GET  /Messages/<file>                       a message zip from files/Messages/
 
 Start: python3 stubs/update-server/server.py [port]   (default 80, the port of the placeholder URLs)
+       python3 stubs/update-server/server.py 443 cert.pem   (HTTPS, for the updater's downloads)
 """
 import json
 import os
+import ssl
 import sys
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs, unquote, urlsplit
@@ -73,4 +75,9 @@ class Handler(BaseHTTPRequestHandler):
 if __name__ == "__main__":
     port = int(sys.argv[1]) if len(sys.argv) > 1 else 80
     print("update stand-in on port", port)
-    ThreadingHTTPServer(("", port), Handler).serve_forever()
+    server = ThreadingHTTPServer(("", port), Handler)
+    if len(sys.argv) > 2:
+        context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
+        context.load_cert_chain(sys.argv[2])
+        server.socket = context.wrap_socket(server.socket, server_side=True)
+    server.serve_forever()
