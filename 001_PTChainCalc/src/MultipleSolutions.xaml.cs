@@ -1305,6 +1305,7 @@ namespace PTChainCalc
 
                         result.ChainSpeed = Math.Round(UnitConverter.ConvertMdivideSToFootdevideMin(result.ChainSpeed), 2);
                         result.StrChainSpeed = result.ChainSpeed.ToString();
+                        result.MaxChainSpeed = Math.Round(UnitConverter.ConvertMdivideSToFootdevideMin(result.MaxChainSpeed), 2);
 
                         result.TransferredPower = Math.Round(UnitConverter.ConvertKWToHP(result.TransferredPower), 2);
                         result.StrTransferredPower = result.TransferredPower.ToString();
@@ -1874,7 +1875,7 @@ namespace PTChainCalc
             {
                 newRow["txt"] = newRow["txt"].ToString().Replace("[m/s]", "[ft/min]");
             }
-            newRow["value"] = Properties.Settings.Default.ImperialUnits ? Math.Round(UnitConverter.ConvertMdivideSToFootdevideMin(res.MaxChainSpeed), 2) : Math.Round(res.MaxChainSpeed, 2);
+            newRow["value"] = Math.Round(res.MaxChainSpeed, 2);
             newRow["fontbold"] = false;
 
             detailsTable.Rows.Add(newRow);
@@ -1898,7 +1899,7 @@ namespace PTChainCalc
             if (Properties.Settings.Default.ImperialUnits)
             {
                 vMessages.RowFilter = "id = 40";
-                newRow["txt"] = strr + " " + Math.Ceiling(length/3300) + " " + vMessages[0]["txt"];
+                newRow["txt"] = strr + " " + Math.Ceiling(length / UnitConverter.ConvertMMToInch(3300)) + " " + vMessages[0]["txt"];
             }
             else
             {
@@ -3219,7 +3220,8 @@ namespace PTChainCalc
             CarlosAg.ExcelXmlWriter.WorksheetColumn col = new CarlosAg.ExcelXmlWriter.WorksheetColumn();
             col.Index = 1;
             col.Width = 60;
-            sheet.Table.Columns.Add(col);
+            if (sheet != null)
+                sheet.Table.Columns.Add(col);
             saveBook(book);
             book = null;
         }

@@ -93,7 +93,7 @@ namespace PTChainCalc
         }
 
         /// <summary>
-        /// Checks that all six range fields are filled, parse as numbers, and have steps above zero
+        /// Checks that all six range fields are filled, parse as whole numbers, and have steps above zero
         /// before anything is exported.
         /// </summary>
         private void btnExcelPowCorr_Click(object sender, RoutedEventArgs e)
@@ -112,7 +112,7 @@ namespace PTChainCalc
 
             try
             {
-                Utilities.Utilities.ConvertToDouble(tbTeethRangeMin.Text);
+                int.Parse(tbTeethRangeMin.Text);
             }
             catch (Exception ex)
             {
@@ -121,7 +121,7 @@ namespace PTChainCalc
 
             try
             {
-                Utilities.Utilities.ConvertToDouble(tbTeethRangeMax.Text);
+                int.Parse(tbTeethRangeMax.Text);
             }
             catch (Exception ex)
             {
@@ -130,7 +130,7 @@ namespace PTChainCalc
 
             try
             {
-                Utilities.Utilities.ConvertToDouble(tbTeethRangeStep.Text);
+                int.Parse(tbTeethRangeStep.Text);
             }
             catch (Exception ex)
             {
@@ -139,7 +139,7 @@ namespace PTChainCalc
 
             try
             {
-                Utilities.Utilities.ConvertToDouble(tbSpeedRangeMin.Text);
+                int.Parse(tbSpeedRangeMin.Text);
             }
             catch (Exception ex)
             {
@@ -148,7 +148,7 @@ namespace PTChainCalc
 
             try
             {
-                Utilities.Utilities.ConvertToDouble(tbSpeedRangeMax.Text);
+                int.Parse(tbSpeedRangeMax.Text);
             }
             catch (Exception ex)
             {
@@ -157,7 +157,7 @@ namespace PTChainCalc
 
             try
             {
-                Utilities.Utilities.ConvertToDouble(tbSpeedRangeStep.Text);
+                int.Parse(tbSpeedRangeStep.Text);
             }
             catch (Exception ex)
             {
@@ -267,7 +267,7 @@ namespace PTChainCalc
 
                 // The sheet name is the type name without parentheses, cut to its first 21
                 // characters when longer.
-                if (vTypes[i]["name"].ToString().Length > 21)
+                if (vTypes[i]["name"].ToString().Replace("(", "").Replace(")", "").Length > 21)
                 {
                     sheet = book.Worksheets.Add(vTypes[i]["name"].ToString().Replace("(", "").Replace(")", "").Substring(0, 21));
                 }
@@ -473,7 +473,8 @@ namespace PTChainCalc
             WorksheetColumn wc = new WorksheetColumn();
             wc.Index = 1;
             wc.Width = 60;
-            sheet.Table.Columns.Add(wc);
+            if (sheet != null)
+                sheet.Table.Columns.Add(wc);
 
             saveBook(book);
 

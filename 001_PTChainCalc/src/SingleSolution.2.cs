@@ -502,6 +502,7 @@ namespace PTChainCalc
 
         private void cmbCL_KeyUp(object sender, KeyEventArgs e)
         {
+            if (e.Key != Key.Enter) return;
             if (!MandatoryInputValidator.ValidateOneComboBox((ComboBox)sender)) return;
 
             if (this.cmbCL.SelectedValue == null && !Utilities.Utilities.isEmptyString(this.cmbCL.Text))

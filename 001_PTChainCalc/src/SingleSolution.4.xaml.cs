@@ -200,9 +200,9 @@ namespace PTChainCalc
             if (Properties.Settings.Default.ImperialUnits)
             {
                 this.vMessages.RowFilter = "id = 40";
-                // The count is rounded up, so any remainder adds one more unit. For example, 1270
-                // / 3300 = 0.38, which gives 1.
-                dr["txt"] = strMessCL + " " + Math.Ceiling(chainLength / 3300.0).ToString() + " " + vMessages[0]["txt"];
+                // The count is rounded up, so any remainder adds one more unit. The length is in
+                // inches here, so the 3300 mm piece is converted too.
+                dr["txt"] = strMessCL + " " + Math.Ceiling(chainLength / UnitConverter.ConvertMMToInch(3300.0)).ToString() + " " + vMessages[0]["txt"];
             }
             else if (rd.ChainDsgn.IndexOf("10FT") > 0)
             {

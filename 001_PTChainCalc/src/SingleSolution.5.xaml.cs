@@ -99,8 +99,8 @@ namespace PTChainCalc
 		}
 		
 		/// <summary>
-		/// All six range fields must be non-empty and convertible before the sheet is built. Any
-		/// failure shows message 2 once and builds nothing.
+		/// All six range fields must be non-empty whole numbers, with steps above zero, before the
+		/// sheet is built. Any failure shows message 2 once and builds nothing.
 		/// </summary>
 		private void btnExcelPowCorr_Click(object sender, System.Windows.RoutedEventArgs e)
 		{
@@ -132,7 +132,7 @@ namespace PTChainCalc
 			}
 			try
 			{
-				Utilities.Utilities.ConvertToDouble(this.tbTeethRangeMin.Text);
+				int.Parse(this.tbTeethRangeMin.Text);
 			}
 			catch (Exception)
 			{
@@ -140,7 +140,7 @@ namespace PTChainCalc
 			}
 			try
 			{
-				Utilities.Utilities.ConvertToDouble(this.tbTeethRangeMax.Text);
+				int.Parse(this.tbTeethRangeMax.Text);
 			}
 			catch (Exception)
 			{
@@ -148,7 +148,7 @@ namespace PTChainCalc
 			}
 			try
 			{
-				Utilities.Utilities.ConvertToDouble(this.tbTeethRangeStep.Text);
+				int.Parse(this.tbTeethRangeStep.Text);
 			}
 			catch (Exception)
 			{
@@ -156,7 +156,7 @@ namespace PTChainCalc
 			}
 			try
 			{
-				Utilities.Utilities.ConvertToDouble(this.tbSpeedRangeMin.Text);
+				int.Parse(this.tbSpeedRangeMin.Text);
 			}
 			catch (Exception)
 			{
@@ -164,7 +164,7 @@ namespace PTChainCalc
 			}
 			try
 			{
-				Utilities.Utilities.ConvertToDouble(this.tbSpeedRangeMax.Text);
+				int.Parse(this.tbSpeedRangeMax.Text);
 			}
 			catch (Exception)
 			{
@@ -172,9 +172,13 @@ namespace PTChainCalc
 			}
 			try
 			{
-				Utilities.Utilities.ConvertToDouble(this.tbSpeedRangeStep.Text);
+				int.Parse(this.tbSpeedRangeStep.Text);
 			}
 			catch (Exception)
+			{
+				hasErrors = true;
+			}
+			if (!hasErrors && (int.Parse(this.tbTeethRangeStep.Text) <= 0 || int.Parse(this.tbSpeedRangeStep.Text) <= 0))
 			{
 				hasErrors = true;
 			}
@@ -284,7 +288,7 @@ namespace PTChainCalc
 			{
 				// Parentheses are stripped and the name is cut to 21 characters before it becomes
 				// the worksheet name.
-				if ((this.vTypes[i98]["name"].ToString().Length > 21))
+				if ((this.vTypes[i98]["name"].ToString().Replace("(", "").Replace(")", "").Length > 21))
 				{
 					sheet = book.Worksheets.Add(this.vTypes[i98]["name"].ToString().Replace("(", "").Replace(")", "").Substring(0, 21));
 				}
@@ -542,7 +546,8 @@ namespace PTChainCalc
 			col = new WorksheetColumn();
 			col.Index = 1;
 			col.Width = 60;
-			sheet.Table.Columns.Add(col);
+			if (sheet != null)
+				sheet.Table.Columns.Add(col);
 			this.saveBook(book);
 			book = null;
 		}

@@ -98,10 +98,7 @@ namespace PTChainCalc
                     Utilities.Utilities.ConvertToDouble(vDimensions[j]["pitch"].ToString()), 
                     Life);
 
-                if (PpTableNext < PpTable)
-                {
-                    InvalidSolution = true;
-                }
+                InvalidSolution = PpTableNext < PpTable;
 
                 // The faster shaft and its tooth count are noted for each size tried.
                 nmax = Math.Max(inp.DriveRSpeed, tb_n2);

@@ -17,8 +17,6 @@ namespace PTChainCalc
         public StockInfo()
         {
             InitializeComponent();
-            // txt is read only here, before any caller can set it, so dd is still null at this
-            // point; assigning txt later does not change the text shown.
             textBlockStock.Text = txt;
 
             // Only language ids 1, 3 and 10 have their own title; any other id gets the English
@@ -40,13 +38,10 @@ namespace PTChainCalc
             }
         }
 
-        /// <summary>
-        /// Setting this only stores the string in dd and never touches textBlockStock.
-        /// </summary>
         public string txt
         {
             get { return dd; }
-            set { dd = value; }
+            set { dd = value; textBlockStock.Text = value; }
         }
     }
 }

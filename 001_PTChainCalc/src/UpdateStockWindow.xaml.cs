@@ -126,6 +126,7 @@ namespace PTChainCalc
                 vMessages.RowFilter = "id = 111";
                 MessageBox.Show(vMessages[0]["txt"].ToString(), this.Title, MessageBoxButton.OK, MessageBoxImage.Asterisk);
 
+                conn.Close();
                 File.Copy(System.IO.Path.GetTempPath() + "PTChainsCalcForRestore.mdb", System.AppDomain.CurrentDomain.BaseDirectory + "PTChainsCalc.mdb", true);
                 File.Delete(System.IO.Path.GetTempPath() + "PTChainsCalcForRestore.mdb");
 

@@ -28,6 +28,8 @@ namespace PTChainCalc.Tests
             Assert.Equal(1.7, Calc.CAprox("1;1;2;1.7;3;2.5", 2, false), 6);
             Assert.Equal(2.5, Calc.CAprox("1;1;2;1.7;3;2.5", 3, false), 6);
             Assert.Equal(1.5, Calc.CAprox("1;1;2;1.7;3;2.5", 1.35, true), 6);
+            // Above the last pair the last segment is extended.
+            Assert.Equal(3.3, Calc.CAprox("1;1;2;1.7;3;2.5", 4, false), 6);
         }
 
         [Fact]

@@ -54,6 +54,9 @@ namespace PTChainCalc.Tests
         public void DesignationIsBuiltWhenTheCatalogueHasNone()
         {
             Assert.Equal("PHS 40-1A21", Calc.getCALNORASprocketDesignation("x", 1, 12.7, "A", 21, vSprockets));
+            options(true, false, false, false, true);
+            Assert.Equal("PHS 40-1AH21", Calc.getCALNORASprocketDesignation("x", 1, 12.7, "A", 21, vSprockets));
+            options(true, false, false, false, false);
             Assert.Equal("No data", Calc.getCALNORASprocketDesignation("x", 2, 12.7, "A", 21, vSprockets));
             options(false, true, false, false, false);
             Assert.Equal("PHS 08B-2BH19", Calc.getCALNORASprocketDesignation("x", 2, 12.7, "D", 19, vSprockets));

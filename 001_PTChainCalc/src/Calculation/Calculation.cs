@@ -92,17 +92,17 @@ namespace PTChainCalc.Calculation
                     p = p + 1;
                 }
             }
-            // After parsing, m is one past the last pair index. Linear therefore reads x[m] and
-            // y[m], which are still 0.
+            // After parsing, m is one past the last pair index, so Linear gets m - 1 as its last
+            // knot.
             if (inverse)
             {
                 // Swapping the arrays interpolates x from a known y, which gives the inverse
                 // lookup.
-                return Linear(m, y, x, ReqVal);
+                return Linear(m - 1, y, x, ReqVal);
             }
             else
             {
-                return Linear(m, x, y, ReqVal);
+                return Linear(m - 1, x, y, ReqVal);
             }
         }
 
@@ -569,7 +569,7 @@ namespace PTChainCalc.Calculation
                         if (Settings.Default.cbTB)
                             r = "PHS " + number.Replace("-1", "-" + nostrands).Replace("-2", "-" + nostrands).Replace("-3", "-" + nostrands) + "TBH";
                         else
-                            r = "PHS " + number.Replace("-1", "-" + nostrands).Replace("-2", "-" + nostrands).Replace("-3", "-" + nostrands) + "TB";
+                            r = "PHS " + number.Replace("-1", "-" + nostrands).Replace("-2", "-" + nostrands).Replace("-3", "-" + nostrands) + "AH";
                     }
                     else
                     {

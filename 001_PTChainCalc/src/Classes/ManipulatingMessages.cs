@@ -34,7 +34,11 @@ namespace PTChainCalc.Classes
         public ManipulatingMessages(bool correct)
         {
             corr = correct;
-            Thread thread = new Thread(new ThreadStart(StartUpdate));
+            Thread thread = new Thread(() =>
+            {
+                try { StartUpdate(); }
+                catch (Exception) { updateStarted = false; }
+            });
             thread.IsBackground = true;
             thread.Start();
 
@@ -243,7 +247,7 @@ namespace PTChainCalc.Classes
             }
             JObject idList = JObject.Parse(resultFromWebService);
             string tmpList = idList["listALM_Ids"].ToString().Replace("[", "").Replace("]", "");
-            string[] myStr = tmpList.Split(',');
+            string[] myStr = tmpList.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < myStr.Length; i++)
             {
                 listIds.Add(myStr[i].Trim());
