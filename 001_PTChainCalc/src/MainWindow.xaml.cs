@@ -296,8 +296,11 @@ namespace PTChainCalc
                 //get new version
                 string newverString = getNewVersionString(Path.GetTempPath() + "UpdVersionStringChains.txt");
 
-                PTChainCalc.Properties.Settings.Default.version = newverString;
-                PTChainCalc.Properties.Settings.Default.Save();
+                if (oldver >= newver)
+                {
+                    PTChainCalc.Properties.Settings.Default.version = newverString;
+                    PTChainCalc.Properties.Settings.Default.Save();
+                }
 
                 switch (PTChainCalc.Properties.Settings.Default.lngId)
                 {
@@ -395,8 +398,11 @@ namespace PTChainCalc
                 //get new version
                 string newverString = getNewVersionString(Path.GetTempPath() + "UpdVersionStringChains.txt");
 
-                PTChainCalc.Properties.Settings.Default.version = newverString;
-                PTChainCalc.Properties.Settings.Default.Save();
+                if (oldver >= newver)
+                {
+                    PTChainCalc.Properties.Settings.Default.version = newverString;
+                    PTChainCalc.Properties.Settings.Default.Save();
+                }
 
                 switch (PTChainCalc.Properties.Settings.Default.lngId)
                 {
@@ -519,25 +525,20 @@ namespace PTChainCalc
         private void downloadFile(string weburl, string clientfolder)
         {
             HttpWebRequest _HttpWReq = (HttpWebRequest)WebRequest.Create(weburl);
-            HttpWebResponse _HttpWRes = (HttpWebResponse)_HttpWReq.GetResponse();
-            Stream _Resp = _HttpWRes.GetResponseStream();
-            byte[] buffer = new byte[10000000];
-            int dataLength = (int)buffer.Length;
-            int bytesRead = 0;
-            int totalBytesRead = 0;
-            while (dataLength > 0)
+            using (HttpWebResponse _HttpWRes = (HttpWebResponse)_HttpWReq.GetResponse())
+            using (Stream _Resp = _HttpWRes.GetResponseStream())
+            using (FileStream _FW = new System.IO.FileStream(clientfolder, System.IO.FileMode.Create, System.IO.FileAccess.Write))
             {
-                bytesRead = _Resp.Read(buffer, totalBytesRead, dataLength);
+                byte[] buffer = new byte[10000000];
+                int bytesRead = 0;
+                while (true)
+                {
+                    bytesRead = _Resp.Read(buffer, 0, buffer.Length);
 
-                if (bytesRead == 0) break;
-                totalBytesRead += bytesRead;
-                dataLength -= bytesRead;
+                    if (bytesRead == 0) break;
+                    _FW.Write(buffer, 0, bytesRead);
+                }
             }
-            FileStream _FW = new System.IO.FileStream(clientfolder, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-            _FW.Write(buffer, 0, totalBytesRead);
-            _Resp.Close();
-            _FW.Close();
-            _FW.Dispose();
             GC.Collect();
         }
 
@@ -579,11 +580,11 @@ namespace PTChainCalc
             string curFile = AppDomain.CurrentDomain.BaseDirectory + "ver.ini";
             StreamReader sr = new StreamReader(curFile);
             string line = sr.ReadToEnd();
+            sr.Close();
+            sr.Dispose();
             try
             {
                 iVersion = Int32.Parse(line);
-                sr.Close();
-                sr.Dispose();
             }
 
             catch (Exception)

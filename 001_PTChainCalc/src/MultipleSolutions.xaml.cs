@@ -325,6 +325,7 @@ namespace PTChainCalc
             makeStep2();
             fillCorrectionValues();
             dgListOfResults.ItemsSource = null;
+            tbTotal.Text = tot + " 0";
         }
 
         private void btnBack2_Click(object sender, RoutedEventArgs e)
@@ -413,9 +414,6 @@ namespace PTChainCalc
             lbl2.Foreground = new SolidColorBrush(System.Windows.Media.Color.FromRgb(0, 102, 204));
             lbl3.IsEnabled = false;
             lbl3.Foreground = new SolidColorBrush(System.Windows.Media.Color.FromRgb(141, 144, 147));
-
-            dgListOfResults.ItemsSource = null;
-            tbTotal.Text = tot + " 0";
         }
 
         private void makeStep3()
@@ -1682,6 +1680,7 @@ namespace PTChainCalc
             detailsTable.Columns.Add("fontcolor", typeof(string));
 
             Calculation.ResultsData res = (Calculation.ResultsData)dgListOfResults.SelectedItem;
+            res.detailMessages = "";
 
             //check if sprocket is standart for tapper lock mount
             bool isStandardTappered = true;
@@ -2894,7 +2893,7 @@ namespace PTChainCalc
             }
             try
             {
-                Utilities.Utilities.ConvertToDouble(tbTeethRangeMin.Text);
+                int.Parse(tbTeethRangeMin.Text);
             }
             catch (Exception err)
             {
@@ -2902,7 +2901,7 @@ namespace PTChainCalc
             }   
             try
             {
-                Utilities.Utilities.ConvertToDouble(tbTeethRangeMax.Text);
+                int.Parse(tbTeethRangeMax.Text);
             }
             catch (Exception err)
             {
@@ -2910,7 +2909,7 @@ namespace PTChainCalc
             }
             try
             {
-                Utilities.Utilities.ConvertToDouble(tbTeethRangeStep.Text);
+                int.Parse(tbTeethRangeStep.Text);
             }
             catch (Exception err)
             {
@@ -2918,7 +2917,7 @@ namespace PTChainCalc
             }
             try
             {
-                Utilities.Utilities.ConvertToDouble(tbSpeedRangeMin.Text);
+                int.Parse(tbSpeedRangeMin.Text);
             }
             catch (Exception err)
             {
@@ -2926,7 +2925,7 @@ namespace PTChainCalc
             }
             try
             {
-                Utilities.Utilities.ConvertToDouble(tbSpeedRangeMax.Text);
+                int.Parse(tbSpeedRangeMax.Text);
             }
             catch (Exception err)
             {
@@ -2934,9 +2933,13 @@ namespace PTChainCalc
             }
             try
             {
-                Utilities.Utilities.ConvertToDouble(tbSpeedRangeStep.Text);
+                int.Parse(tbSpeedRangeStep.Text);
             }
             catch (Exception err)
+            {
+                ok = false;
+            }
+            if (ok && (int.Parse(tbTeethRangeStep.Text) <= 0 || int.Parse(tbSpeedRangeStep.Text) <= 0))
             {
                 ok = false;
             }
@@ -3022,7 +3025,7 @@ namespace PTChainCalc
             
             for (int b = 0; b < vTypes.Count; b++)
             {
-                if (vTypes[b]["name"].ToString().Length > 21)
+                if (vTypes[b]["name"].ToString().Replace("(", "").Replace(")", "").Length > 21)
                 {
                     sheet = book.Worksheets.Add(vTypes[b]["name"].ToString().Replace("(", "").Replace(")", "").Substring(0, 21));
                 }
@@ -3238,7 +3241,7 @@ namespace PTChainCalc
             catch (Exception err)
             {
                 fileStatus = false;
-                vMessages.RowFilter = "id = 90";
+                vMessages.RowFilter = "id = 111";
                 MessageBox.Show(vMessages[0]["txt"].ToString(), Title, MessageBoxButton.OK, MessageBoxImage.Information);
             }
 

@@ -488,7 +488,7 @@ namespace PTChainCalc
             string resultsFileName = AppDomain.CurrentDomain.BaseDirectory + "SKFPTChainsPowerCoefficients.xls";
             bool fileIsOpen = false;
 
-            // fileIsOpen is true only when Save succeeded. Any failure shows message 90 and skips
+            // fileIsOpen is true only when Save succeeded. Any failure shows message 111 and skips
             // opening the file.
             try
             {
@@ -498,7 +498,7 @@ namespace PTChainCalc
             catch
             {
                 fileIsOpen = false;
-                vMessages.RowFilter = "id = 90";
+                vMessages.RowFilter = "id = 111";
 
                 System.Windows.MessageBox.Show(vMessages[0]["txt"].ToString(), Title, MessageBoxButton.OK, MessageBoxImage.Information);
             }

@@ -581,7 +581,7 @@ namespace PTChainCalc
             {
                 if (!Utilities.Utilities.isEmptyString(this.cmbDriveR.Text) && !Utilities.Utilities.isEmptyString(this.cmbDriveN.Text) && !Utilities.Utilities.isEmptyString(this.tbSDriveR.Text))
                 {
-                    if (!MandatoryInputValidator.ValidateOneTextBox(tbSDriveR)) return;
+                    if (!MandatoryInputValidator.ValidateOneTextBox(tbSDriveR) || i == 0) return;
                     this.tbSDriveN.Text = Math.Round(Utilities.Utilities.ConvertToDouble(this.tbSDriveR.Text) * i, 2).ToString();
                     return;
                 }
@@ -591,7 +591,7 @@ namespace PTChainCalc
             {
                 if (!Utilities.Utilities.isEmptyString(this.cmbDriveR.Text) && !Utilities.Utilities.isEmptyString(this.cmbDriveN.Text) && !Utilities.Utilities.isEmptyString(this.tbSDriveN.Text))
                 {
-                    if (!MandatoryInputValidator.ValidateOneTextBox(tbSDriveN)) return;
+                    if (!MandatoryInputValidator.ValidateOneTextBox(tbSDriveN) || i == 0) return;
                     this.tbSDriveR.Text = Math.Round(Utilities.Utilities.ConvertToDouble(this.tbSDriveN.Text) / i, 2).ToString();
                     return;
                 }

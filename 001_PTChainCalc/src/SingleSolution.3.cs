@@ -408,8 +408,7 @@ namespace PTChainCalc {
 
             if (actualServiceFactor > (1.30 * inp.ServiceFactor)) {
                 vMessages.RowFilter = "id = " + 100;
-                // This text is appended without the trailing space the other messages get.
-                res.gridMessages += vMessages[0]["txt"].ToString();
+                res.gridMessages += vMessages[0]["txt"].ToString() + " ";
                 res.detailMessages += vMessages[0]["txt"].ToString() + "\r\n";
             }
 

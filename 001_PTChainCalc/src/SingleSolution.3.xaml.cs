@@ -430,7 +430,7 @@ namespace PTChainCalc
             if (actualServiceFactor > 1.3 * inp.ServiceFactor)
             {
                 vMessages.RowFilter = "id = 100";
-                res.gridMessages += vMessages[0]["txt"].ToString();
+                res.gridMessages += vMessages[0]["txt"].ToString() + " ";
                 res.detailMessages += vMessages[0]["txt"].ToString() + "\r\n";
             }
 

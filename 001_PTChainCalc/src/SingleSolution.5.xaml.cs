@@ -566,11 +566,11 @@ namespace PTChainCalc
 			catch (Exception)
 			{
 				saved = false;
-				this.vMessages.RowFilter = "id = 90";
+				this.vMessages.RowFilter = "id = 111";
 				MessageBox.Show(this.vMessages[0]["txt"].ToString(), this.Title, MessageBoxButton.OK, MessageBoxImage.Information);
 			}
 			// The file is opened with its associated application only after a successful save. On
-			// failure, message 90 is shown instead.
+			// failure, message 111 is shown instead.
 			if ((saved == true))
 			{
 				System.Diagnostics.Process.Start(path);

@@ -361,7 +361,7 @@ namespace PTChainCalc
             {
                 
                 vMessages.RowFilter = "id = 100";
-                res.gridMessages += vMessages[0]["txt"].ToString();
+                res.gridMessages += vMessages[0]["txt"].ToString() + " ";
                 res.detailMessages += vMessages[0]["txt"].ToString() + "\r\n";
             }
             
@@ -543,8 +543,8 @@ namespace PTChainCalc
                     Grid.SetRow(vl, j);
 
                     Grid.SetColumn(tb, 0);
-                    // A non-null cellspan lets the text run across the value column as well.
-                    if (detailsTable.Rows[j]["cellspan"]!=null)
+                    // A set cellspan lets the text run across the value column as well.
+                    if (detailsTable.Rows[j]["cellspan"] != DBNull.Value)
                         Grid.SetColumnSpan(tb, 2);
                     
                     Grid.SetColumn(vl, 1);

@@ -88,6 +88,7 @@ namespace PTChainCalc
             }
             catch (Exception n)
             {
+                cn.Close();
                 vMessages.RowFilter = "id = 111";
                 MessageBox.Show(vMessages[0]["txt"].ToString(), this.Title, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 btnUpdate.Cursor = Cursors.Hand;
@@ -100,11 +101,22 @@ namespace PTChainCalc
 
             conn.Open();
 
-            File.Copy(System.AppDomain.CurrentDomain.BaseDirectory + "PTChainsCalc.mdb", System.IO.Path.GetTempPath() + "PTChainsCalcForRestore.mdb", true);
+            try
+            {
+                File.Copy(System.AppDomain.CurrentDomain.BaseDirectory + "PTChainsCalc.mdb", System.IO.Path.GetTempPath() + "PTChainsCalcForRestore.mdb", true);
 
-            str = "delete from StockItems";
-            comm = new OleDbCommand(str, conn);
-            comm.ExecuteNonQuery();
+                str = "delete from StockItems";
+                comm = new OleDbCommand(str, conn);
+                comm.ExecuteNonQuery();
+            }
+            catch (Exception n)
+            {
+                conn.Close();
+                vMessages.RowFilter = "id = 111";
+                MessageBox.Show(vMessages[0]["txt"].ToString(), this.Title, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                btnUpdate.Cursor = Cursors.Hand;
+                return;
+            }
 
             try
             {
@@ -165,30 +177,22 @@ namespace PTChainCalc
         private void downloadFile(string weburl, string clientfolder)
         {
             HttpWebRequest httpReq = (HttpWebRequest)WebRequest.Create(weburl);
-            HttpWebResponse httpRes = (HttpWebResponse)httpReq.GetResponse();
-            Stream resStream = httpRes.GetResponseStream();
-            byte[] buffer = new byte[10000000];
-            int length = buffer.Length;
-            int count = 0;
-
-            while (length > 0)
+            using (HttpWebResponse httpRes = (HttpWebResponse)httpReq.GetResponse())
+            using (Stream resStream = httpRes.GetResponseStream())
+            using (FileStream fs = new FileStream(clientfolder, FileMode.Create, FileAccess.Write))
             {
-                int size = resStream.Read(buffer, count, length);
+                byte[] buffer = new byte[10000000];
 
-                if (size == 0)
-                    break;
+                while (true)
+                {
+                    int size = resStream.Read(buffer, 0, buffer.Length);
 
-                count += size;
-                length -= size;
+                    if (size == 0)
+                        break;
+
+                    fs.Write(buffer, 0, size);
+                }
             }
-
-            FileStream fs = new FileStream(clientfolder, FileMode.OpenOrCreate, FileAccess.Write);
-            fs.Write(buffer, 0, count);
-
-            resStream.Close();
-
-            fs.Close();
-            fs.Dispose();
             GC.Collect();
         }
     }

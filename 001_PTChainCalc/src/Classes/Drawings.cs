@@ -366,8 +366,8 @@ namespace PTChainCalc.Classes
                 ellipse = new Ellipse();
                 fillBrush = new SolidColorBrush();
                 fillBrush.Color = Color.FromRgb((byte)158,(byte)191,(byte)227);
-                // The same pink rule as in the equal branch, based on pd1 alone.
-                if (centerdistance <= pd1 / 2 + pd1 / 2) {
+                // Pink when the two sprockets overlap.
+                if (centerdistance <= pd1 / 2 + pd2 / 2) {
                     fillBrush.Color = Color.FromRgb((byte)253,(byte)203,(byte)202);
                 }
                 ellipse.Fill = fillBrush;
@@ -948,8 +948,8 @@ namespace PTChainCalc.Classes
                 ellipse = new Ellipse();
                 fillBrush = new SolidColorBrush();
                 fillBrush.Color = Color.FromRgb((byte)158,(byte)191,(byte)227);
-                // Pink fill rule based on pd1 alone. The brush is shared by both ellipses.
-                if (centerdistance <= pd1 / 2 + pd1 / 2) {
+                // Pink when the two sprockets overlap. The brush is shared by both ellipses.
+                if (centerdistance <= pd1 / 2 + pd2 / 2) {
                     fillBrush.Color = Color.FromRgb((byte)253,(byte)203,(byte)202);
                 }
                 ellipse.Fill = fillBrush;

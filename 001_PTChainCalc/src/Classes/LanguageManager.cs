@@ -112,9 +112,10 @@ namespace PTChainCalc.Classes
                 row.Cells.Add(new WorksheetCell("0"));
             }
 
-            // MenuItems are not skipped on a null Header, so a header-less item throws here.
             foreach (MenuItem l in FindLogicalChildren<MenuItem>(window))
             {
+                if (l.Header == null) continue;
+
                 row = sheet.Table.Rows.Add();
                 row.Cells.Add(new WorksheetCell(window.Name));
                 row.Cells.Add(new WorksheetCell(l.Name.ToString()));
@@ -192,7 +193,7 @@ namespace PTChainCalc.Classes
                 book.Save(folderPath);
                 saved = true;
             }
-            catch (Exception) { saved = false; }
+            catch (Exception ex) { saved = false; MessageBox.Show(ex.Message); }
 
             if (saved)
             {

@@ -284,12 +284,9 @@ namespace PTChainCalc.Classes
         private void DeleteAllFiles()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory + "Content";
-            for (int i = 0; i < listForDelete.Count; i++)
+            if (Directory.Exists(dir))
             {
-                if (Directory.Exists(dir))
-                {
-                    Directory.Delete(dir, true);
-                }
+                Directory.Delete(dir, true);
             }
         }
 
@@ -448,7 +445,7 @@ namespace PTChainCalc.Classes
                 }
                 else
                 {
-                    if (!IsInsideFolder(dir, MakePath(dir, ze.Name.Replace("//", @"\"))))
+                    if (!IsInsideFolder(dir, MakePath(dir, ze.Name.Replace("/", @"\"))))
                     {
                         continue;
                     }
@@ -458,7 +455,7 @@ namespace PTChainCalc.Classes
                     size = ze.Size;
                     MakeDirs(dir, ze.Name);
 
-                    FileStream fs = new FileStream(MakePath(dir, ze.Name.Replace("//", @"\")), FileMode.Create,FileAccess.Write, FileShare.ReadWrite);
+                    FileStream fs = new FileStream(MakePath(dir, ze.Name.Replace("/", @"\")), FileMode.Create,FileAccess.Write, FileShare.ReadWrite);
 
                     int n = 0;
 
@@ -501,7 +498,7 @@ namespace PTChainCalc.Classes
 
         private void MakeDirs(string path, string subdirs)
         {
-            subdirs = subdirs.Replace("//", @"\");
+            subdirs = subdirs.Replace("/", @"\");
             while (subdirs.IndexOf(@"\") >= 0)
             {
                 string temp;
