@@ -1604,7 +1604,7 @@ namespace PTChainCalc
                         txt.SetValue(System.Windows.Controls.Grid.RowProperty, r);
 
                         txt.SetValue(System.Windows.Controls.Grid.ColumnProperty, 0);
-                        if (detailsTable.Rows[r]["cellspan"] != null)
+                        if (detailsTable.Rows[r]["cellspan"] != DBNull.Value)
                         {
                             txt.SetValue(System.Windows.Controls.Grid.ColumnSpanProperty, 2);
                         }
@@ -1657,7 +1657,7 @@ namespace PTChainCalc
                         val.SetValue(System.Windows.Controls.Grid.RowProperty, r);
 
                         txt.SetValue(System.Windows.Controls.Grid.ColumnProperty, 0);
-                        if (detailsTable.Rows[r]["cellspan"] != null)
+                        if (detailsTable.Rows[r]["cellspan"] != DBNull.Value)
                         {
                             txt.SetValue(System.Windows.Controls.Grid.ColumnSpanProperty, 2);
                         }
@@ -2552,8 +2552,10 @@ namespace PTChainCalc
                 {
                     readFile(s);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    vMessages.RowFilter = "id = 111";
+                    MessageBox.Show(vMessages[0]["txt"] + ex.Message, Title, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
                 e.Handled = true;
             }

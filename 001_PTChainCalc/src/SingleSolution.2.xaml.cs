@@ -473,13 +473,15 @@ namespace PTChainCalc
                 {
                     fileText = reader.ReadToEnd();
                 }
-                // A malformed file is ignored silently, but opened is still set to true.
+                // A malformed file shows message 111, and opened is still set to true.
                 try
                 {
                     readFile(fileText);
                 }
                 catch (Exception ex)
                 {
+                    vMessages.RowFilter = "id = 111";
+                    MessageBox.Show(vMessages[0]["txt"] + ex.Message, Title, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
                 opened = true;
                 e.Handled = true;

@@ -134,6 +134,9 @@ namespace PTChainCalc.Classes
                                 }
                                 catch (Exception)
                                 {
+                                    updateStarted = false;
+                                    wc.Dispose();
+                                    return;
                                 }
                             }
                             else
@@ -183,17 +186,22 @@ namespace PTChainCalc.Classes
             //get version from local DB
             conn = new OleDbConnection(@"Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + AppDomain.CurrentDomain.BaseDirectory + "PTChainsCalc.mdb");
             conn.Open();
-            str = "select version from App_Version where lngid = " + lngid.ToString();
-            comm = new OleDbCommand(str, conn);
-            dr = comm.ExecuteReader();
-            if (dr.HasRows)
+            try
             {
-                while (dr.Read())
+                str = "select version from App_Version where lngid = " + lngid.ToString();
+                comm = new OleDbCommand(str, conn);
+                using (dr = comm.ExecuteReader())
                 {
-                    currentVersion = (int)dr["version"];
+                    if (dr.HasRows)
+                    {
+                        while (dr.Read())
+                        {
+                            currentVersion = (int)dr["version"];
+                        }
+                    }
                 }
             }
-            dr.Close();
+            finally { conn.Close(); }
 
             if (version > currentVersion)
             {
@@ -397,86 +405,78 @@ namespace PTChainCalc.Classes
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(webUrl);
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            Stream stream = response.GetResponseStream();
-
-            byte[] buf = new byte[100000000];
-            int size = buf.Length;
-            int total = 0;
-
-            while (size > 0)
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (Stream stream = response.GetResponseStream())
+            using (FileStream fstream = new FileStream(clientFolder, FileMode.Create, FileAccess.Write))
             {
-                int n = stream.Read(buf, total, size);
-                if (n == 0) break;
-                total += n;
-                size -= n;
+                byte[] buf = new byte[100000000];
 
+                while (true)
+                {
+                    int n = stream.Read(buf, 0, buf.Length);
+                    if (n == 0) break;
+                    fstream.Write(buf, 0, n);
+                }
             }
-
-            FileStream fstream = new FileStream(clientFolder, FileMode.OpenOrCreate, FileAccess.Write);
-            fstream.Write(buf, 0, total);
-            stream.Close();
-            fstream.Close();
-            fstream.Dispose();
         }
 
         private void ExtractZipFile(string dir, string fName)
         {
             
             byte[] buffer = new byte[2048];
-            ZipInputStream zipIS = new ZipInputStream(new FileStream(MakePath(dir, fName),FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
-
-            while (true)
+            using (ZipInputStream zipIS = new ZipInputStream(new FileStream(MakePath(dir, fName),FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
+
+                while (true)
+                {
                 
-                ZipEntry ze = zipIS.GetNextEntry();
+                    ZipEntry ze = zipIS.GetNextEntry();
 
-                if (ze == null)
-                {
-                    break;
-                }
-
-                if (ze.IsDirectory)
-                {
-                    if (IsInsideFolder(dir, MakePath(dir, ze.Name)))
+                    if (ze == null)
                     {
-                        Directory.CreateDirectory(MakePath(dir, ze.Name));
+                        break;
                     }
-                }
-                else
-                {
-                    if (!IsInsideFolder(dir, MakePath(dir, ze.Name.Replace("/", @"\"))))
+
+                    if (ze.IsDirectory)
                     {
-                        continue;
-                    }
-                    
-                    int len = 0;
-                    long size = 0;
-                    size = ze.Size;
-                    MakeDirs(dir, ze.Name);
-
-                    FileStream fs = new FileStream(MakePath(dir, ze.Name.Replace("/", @"\")), FileMode.Create,FileAccess.Write, FileShare.ReadWrite);
-
-                    int n = 0;
-
-                    while (true)
-                    {
-                        n = zipIS.Read(buffer, 0, buffer.Length);
-
-                        if (n == 0)
+                        if (IsInsideFolder(dir, MakePath(dir, ze.Name)))
                         {
-                            break;
+                            Directory.CreateDirectory(MakePath(dir, ze.Name));
                         }
-                        len += n;
-                        fs.Write(buffer, 0, n);
                     }
+                    else
+                    {
+                        if (!IsInsideFolder(dir, MakePath(dir, ze.Name.Replace("/", @"\"))))
+                        {
+                            continue;
+                        }
+                    
+                        int len = 0;
+                        long size = 0;
+                        size = ze.Size;
+                        MakeDirs(dir, ze.Name);
 
-                    fs.Flush();
-                    fs.Close();
+                        using (FileStream fs = new FileStream(MakePath(dir, ze.Name.Replace("/", @"\")), FileMode.Create,FileAccess.Write, FileShare.ReadWrite))
+                        {
+                            int n = 0;
+
+                            while (true)
+                            {
+                                n = zipIS.Read(buffer, 0, buffer.Length);
+
+                                if (n == 0)
+                                {
+                                    break;
+                                }
+                                len += n;
+                                fs.Write(buffer, 0, n);
+                            }
+
+                            fs.Flush();
+                        }
+                    }
                 }
             }
-
-            zipIS.Close();
         }
 
         private bool IsInsideFolder(string dir, string target)
