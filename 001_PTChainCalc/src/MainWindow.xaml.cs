@@ -528,17 +528,7 @@ namespace PTChainCalc
             using (HttpWebResponse _HttpWRes = (HttpWebResponse)_HttpWReq.GetResponse())
             using (Stream _Resp = _HttpWRes.GetResponseStream())
             using (FileStream _FW = new System.IO.FileStream(clientfolder, System.IO.FileMode.Create, System.IO.FileAccess.Write))
-            {
-                byte[] buffer = new byte[10000000];
-                int bytesRead = 0;
-                while (true)
-                {
-                    bytesRead = _Resp.Read(buffer, 0, buffer.Length);
-
-                    if (bytesRead == 0) break;
-                    _FW.Write(buffer, 0, bytesRead);
-                }
-            }
+                _Resp.CopyTo(_FW);
             GC.Collect();
         }
 

@@ -180,19 +180,7 @@ namespace PTChainCalc
             using (HttpWebResponse httpRes = (HttpWebResponse)httpReq.GetResponse())
             using (Stream resStream = httpRes.GetResponseStream())
             using (FileStream fs = new FileStream(clientfolder, FileMode.Create, FileAccess.Write))
-            {
-                byte[] buffer = new byte[10000000];
-
-                while (true)
-                {
-                    int size = resStream.Read(buffer, 0, buffer.Length);
-
-                    if (size == 0)
-                        break;
-
-                    fs.Write(buffer, 0, size);
-                }
-            }
+                resStream.CopyTo(fs);
             GC.Collect();
         }
     }

@@ -95,17 +95,7 @@ namespace PTChainCalcUpdate
             using (HttpWebResponse myWebResponse = (HttpWebResponse)wrGETURL.GetResponse())
             using (Stream objStream = myWebResponse.GetResponseStream())
             using (FileStream fs = new FileStream(clientfolder, FileMode.Create, FileAccess.Write))
-            {
-                byte[] buffer = new byte[10000000];
-
-                while (true)
-                {
-                    int readBytes = objStream.Read(buffer, 0, buffer.Length);
-                    // check for end of stream
-                    if (readBytes == 0) break;
-                    fs.Write(buffer, 0, readBytes);     // сохранение буфера в файл
-                }
-            }
+                objStream.CopyTo(fs);
 
             GC.Collect();
         }

@@ -408,16 +408,7 @@ namespace PTChainCalc.Classes
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             using (Stream stream = response.GetResponseStream())
             using (FileStream fstream = new FileStream(clientFolder, FileMode.Create, FileAccess.Write))
-            {
-                byte[] buf = new byte[100000000];
-
-                while (true)
-                {
-                    int n = stream.Read(buf, 0, buf.Length);
-                    if (n == 0) break;
-                    fstream.Write(buf, 0, n);
-                }
-            }
+                stream.CopyTo(fstream);
         }
 
         private void ExtractZipFile(string dir, string fName)
