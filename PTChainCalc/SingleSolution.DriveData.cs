@@ -395,11 +395,11 @@ namespace PTChainCalc
         {
             // fillSprocketsLists repopulates the tooth lists for the pitch, which can reset the
             // typed texts. Both tooth counts are saved and restored around it.
-            string s_num1 = this.cmbDriveR.Text;
-            string s_num2 = this.cmbDriveN.Text;
+            string driveRTeeth = this.cmbDriveR.Text;
+            string driveNTeeth = this.cmbDriveN.Text;
             fillSprocketsLists(inp.Pitch);
-            this.cmbDriveR.Text = s_num1;
-            this.cmbDriveN.Text = s_num2;
+            this.cmbDriveR.Text = driveRTeeth;
+            this.cmbDriveN.Text = driveNTeeth;
 
             try
             {
@@ -447,7 +447,7 @@ namespace PTChainCalc
             if (this.cmbCL.SelectedValue == null && !Utilities.Utilities.isEmptyString(this.cmbCL.Text))
             {
                 double CL;
-                double CL2;
+                double linkCount;
                 // Entries in this box use the form "length - links". Only the part before the
                 // separator is parsed. IndexOf > 0 requires something in front of the separator.
                 if (this.cmbCL.Text.IndexOf(" - ") > 0)
@@ -457,25 +457,25 @@ namespace PTChainCalc
                     // converted before dividing. Otherwise the link count would be off by the
                     // mm/inch factor.
                     if (Properties.Settings.Default.ImperialUnits)
-                        CL2 = CL / UnitConverter.ConvertMMToInch(inp.Pitch);
+                        linkCount = CL / UnitConverter.ConvertMMToInch(inp.Pitch);
                     else
-                        CL2 = CL / inp.Pitch;
+                        linkCount = CL / inp.Pitch;
                 }
                 else
                 {
                     CL = Utilities.Utilities.ConvertToDouble(this.cmbCL.Text);
                     if (Properties.Settings.Default.ImperialUnits)
-                        CL2 = CL / UnitConverter.ConvertMMToInch(inp.Pitch);
+                        linkCount = CL / UnitConverter.ConvertMMToInch(inp.Pitch);
                     else
-                        CL2 = CL / inp.Pitch;
+                        linkCount = CL / inp.Pitch;
                 }
 
                 // Snap a typed length to the nearest whole number of links. Example, metric pitch
                 // 12.7 and 1000 typed: 1000 / 12.7 = 78.74 links, so n1 = 78 (990.6) and n2 = 79
                 // (1003.3). 1000 is 9.4 from n1 but 3.3 from n2, so the text becomes "1003.3 -
                 // 79".
-                int n1 = (int)Math.Floor(CL2);
-                int n2 = (int)Math.Ceiling(CL2);
+                int n1 = (int)Math.Floor(linkCount);
+                int n2 = (int)Math.Ceiling(linkCount);
                 if (Properties.Settings.Default.ImperialUnits)
                 {
                     // The comparison is strict, so a length exactly halfway between two link
@@ -508,29 +508,29 @@ namespace PTChainCalc
             if (this.cmbCL.SelectedValue == null && !Utilities.Utilities.isEmptyString(this.cmbCL.Text))
             {
                 double CL;
-                double CL2;
+                double linkCount;
                 // Parse only the length before " - ". Plain typed numbers are taken whole.
                 if (this.cmbCL.Text.IndexOf(" - ") > 0)
                 {
                     CL = Utilities.Utilities.ConvertToDouble(this.cmbCL.Text.Substring(0, this.cmbCL.Text.IndexOf(" - ")));
                     if (Properties.Settings.Default.ImperialUnits)
-                        CL2 = CL / UnitConverter.ConvertMMToInch(inp.Pitch);
+                        linkCount = CL / UnitConverter.ConvertMMToInch(inp.Pitch);
                     else
-                        CL2 = CL / inp.Pitch;
+                        linkCount = CL / inp.Pitch;
                 }
                 else
                 {
                     CL = Utilities.Utilities.ConvertToDouble(this.cmbCL.Text);
                     if (Properties.Settings.Default.ImperialUnits)
-                        CL2 = CL / UnitConverter.ConvertMMToInch(inp.Pitch);
+                        linkCount = CL / UnitConverter.ConvertMMToInch(inp.Pitch);
                     else
-                        CL2 = CL / inp.Pitch;
+                        linkCount = CL / inp.Pitch;
                 }
 
                 // Snap to the nearest whole link count, as in cmbCL_LostFocus. A tie rounds up to
                 // n2, and the imperial branch compares in inches.
-                int n1 = (int)Math.Floor(CL2);
-                int n2 = (int)Math.Ceiling(CL2);
+                int n1 = (int)Math.Floor(linkCount);
+                int n2 = (int)Math.Ceiling(linkCount);
                 if (Properties.Settings.Default.ImperialUnits)
                 {
                     if (CL - (n1 * UnitConverter.ConvertMMToInch(inp.Pitch)) < (n2 * UnitConverter.ConvertMMToInch(inp.Pitch)) - CL)

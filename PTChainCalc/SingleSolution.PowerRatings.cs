@@ -205,9 +205,9 @@ namespace PTChainCalc
 		/// </summary>
 		private void getPowerRatings()
 		{
-			// nTemp / 15000 is integer division: 15000 / 15000 = 1, so the (t/15000)^C4 term
+			// lifeHours / 15000 is integer division: 15000 / 15000 = 1, so the (t/15000)^C4 term
 			// equals 1 for any C4.
-			int nTemp = 15000;
+			int lifeHours = 15000;
 			Workbook book = new Workbook();
 			Worksheet sheet = null;
 			WorksheetStyle style;
@@ -284,21 +284,21 @@ namespace PTChainCalc
 			DataType dtString = DataType.String;
 			DataType dtNumber = DataType.Number;
 			DataView v;
-			for (int i98 = 0; (i98 < this.vTypes.Count); i98 = (i98 + 1))
+			for (int typeIndex = 0; (typeIndex < this.vTypes.Count); typeIndex = (typeIndex + 1))
 			{
 				// Parentheses are stripped and the name is cut to 21 characters before it becomes
 				// the worksheet name.
-				if ((this.vTypes[i98]["name"].ToString().Replace("(", "").Replace(")", "").Length > 21))
+				if ((this.vTypes[typeIndex]["name"].ToString().Replace("(", "").Replace(")", "").Length > 21))
 				{
-					sheet = book.Worksheets.Add(this.vTypes[i98]["name"].ToString().Replace("(", "").Replace(")", "").Substring(0, 21));
+					sheet = book.Worksheets.Add(this.vTypes[typeIndex]["name"].ToString().Replace("(", "").Replace(")", "").Substring(0, 21));
 				}
 				else
 				{
-					sheet = book.Worksheets.Add(this.vTypes[i98]["name"].ToString().Replace("(", "").Replace(")", ""));
+					sheet = book.Worksheets.Add(this.vTypes[typeIndex]["name"].ToString().Replace("(", "").Replace(")", ""));
 				}
                         // # KW chains
 						v = Calculation.Calculation.getViewForCalculation(("select name, pitch, numrows, K1, K2 from ChainsDimensions where id = '"
-										+ (this.escapeQuotes(this.vTypes[i98]["id"]) + "' order by ord")));
+										+ (this.escapeQuotes(this.vTypes[typeIndex]["id"]) + "' order by ord")));
 						if ((this.cmbChainSubType.SelectedIndex > 0))
 						{
 							v.RowFilter = ("name = '" + (this.escapeQuotes(this.cmbChainSubType.SelectedValue) + "'"));
@@ -316,51 +316,51 @@ namespace PTChainCalc
 												+ "   KW"), dtString, "sBold"));
 							absRow = sheet.Table.Rows.Add();
 							absRow.Cells.Add(new WorksheetCell("rpm\\teeths", dtString, "sBold"));
-							// col8 has one cell per tooth column, c1..cN. It holds that column's
+							// previousValues has one cell per tooth column, c1..cN. It holds that column's
 							// value from the previous speed row, so each new row can be compared
 							// against it.
-							DataTable col8 = new DataTable();
+							DataTable previousValues = new DataTable();
 							int curCol = 1;
 							for (int c = int.Parse(this.tbTeethRangeMin.Text); (c <= int.Parse(this.tbTeethRangeMax.Text));
 									c = (c + int.Parse(this.tbTeethRangeStep.Text)))
 							{
 								absRow.Cells.Add(new WorksheetCell(c.ToString(), dtNumber, "sBold"));
-								col8.Columns.Add(("c" + curCol.ToString()), typeof(double));
+								previousValues.Columns.Add(("c" + curCol.ToString()), typeof(double));
 								curCol = (curCol + 1);
 							}
-							col8.Rows.Clear();
-							DataRow r3 = col8.NewRow();
-							col8.Rows.Add(r3);
+							previousValues.Rows.Clear();
+							DataRow valuesRow = previousValues.NewRow();
+							previousValues.Rows.Add(valuesRow);
 							// Becomes true once the last tooth column's rating falls below its
 							// previous-row value. The speed loop then stops after finishing the
 							// current row.
 							bool terminator = false;
 							int numOfTeeth = 0;
-							for (int c9 = int.Parse(this.tbTeethRangeMin.Text); (c9 <= int.Parse(this.tbTeethRangeMax.Text));
-									c9 = (c9 + int.Parse(this.tbTeethRangeStep.Text)))
+							for (int c = int.Parse(this.tbTeethRangeMin.Text); (c <= int.Parse(this.tbTeethRangeMax.Text));
+									c = (c + int.Parse(this.tbTeethRangeStep.Text)))
 							{
 								numOfTeeth = (numOfTeeth + 1);
 							}
-							double strandFactor = Calculation.Calculation.CAprox(vTypes[i98]["MultipleStrand"].ToString(),
+							double strandFactor = Calculation.Calculation.CAprox(vTypes[typeIndex]["MultipleStrand"].ToString(),
 										Utilities.Utilities.ConvertToDouble(v[i]["numrows"].ToString()), false);
 
-							double nMin, nMax, W_max, WRR;
+							double plateRating, n, W_max, WRR;
 							double z1;
 							bool correctionApplied;
-							int testInt;
+							int correctionNumber;
 
-							for (int i2 = int.Parse(this.tbSpeedRangeMin.Text); (i2 <= int.Parse(this.tbSpeedRangeMax.Text));
-									i2 = (i2 + int.Parse(this.tbSpeedRangeStep.Text)))
+							for (int rpm = int.Parse(this.tbSpeedRangeMin.Text); (rpm <= int.Parse(this.tbSpeedRangeMax.Text));
+									rpm = (rpm + int.Parse(this.tbSpeedRangeStep.Text)))
 							{
 								absRow = sheet.Table.Rows.Add();
-								absRow.Cells.Add(new WorksheetCell(i2.ToString(), dtNumber, "sBold"));
+								absRow.Cells.Add(new WorksheetCell(rpm.ToString(), dtNumber, "sBold"));
 								curCol = 1;
-								nMax = i2;
+								n = rpm;
 								for (int z = int.Parse(this.tbTeethRangeMin.Text); (z <= int.Parse(this.tbTeethRangeMax.Text));
 										z = (z + int.Parse(this.tbTeethRangeStep.Text)))
 								{
 									z1 = z;
-									switch (vTypes[i98]["id"].ToString())
+									switch (vTypes[typeIndex]["id"].ToString())
 									{
 									case "A":
 									case "B":
@@ -374,41 +374,41 @@ namespace PTChainCalc
 									// The default branch below uses half the pitch instead.
 									case "M":
 // W(n,z,t) = K1*z^C1*n^C2*[p(n)/25.4]^C3-C4*p(n)/25.4        [KBt]
-										nMin = (Utilities.Utilities.ConvertToDouble(v[i]["K1"].ToString())
+										plateRating = (Utilities.Utilities.ConvertToDouble(v[i]["K1"].ToString())
 													* Math.Pow(z1,
-															Utilities.Utilities.ConvertToDouble(vTypes[i98]["C1"].ToString()))
-													* Math.Pow(nMax,
-															Utilities.Utilities.ConvertToDouble(vTypes[i98]["C2"].ToString()))
+															Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C1"].ToString()))
+													* Math.Pow(n,
+															Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C2"].ToString()))
 													* Math.Pow((Utilities.Utilities.ConvertToDouble(v[i]["pitch"].ToString())
 																	/ 25.4),
-															(Utilities.Utilities.ConvertToDouble(vTypes[i98]["C3"].ToString())
-																	- (Utilities.Utilities.ConvertToDouble(vTypes[i98]["C4"].ToString())
+															(Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C3"].ToString())
+																	- (Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C4"].ToString())
 																			* Utilities.Utilities.ConvertToDouble(v[i]["pitch"].ToString())
 																			/ 25.4)))
 													* 0.7454);
 // W(n,z,t) = 1000*K2*[n/nJk]^C5*[p(n)/25.4]^C6*(t/15000)^C4     [KBt]
 										WRR = (1000d
 													* (Utilities.Utilities.ConvertToDouble(v[i]["K2"].ToString())
-															* Math.Pow((z1 / nMax),
-																	Utilities.Utilities.ConvertToDouble(vTypes[i98]["C5"].ToString()))
+															* Math.Pow((z1 / n),
+																	Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C5"].ToString()))
 															* Math.Pow((Utilities.Utilities.ConvertToDouble(v[i]["pitch"].ToString())
 																			/ 25.4),
-																	Utilities.Utilities.ConvertToDouble(vTypes[i98]["C6"].ToString()))
-															* Math.Pow((nTemp / 15000), Utilities.Utilities.ConvertToDouble(vTypes[i98]["C4"].ToString())))
+																	Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C6"].ToString()))
+															* Math.Pow((lifeHours / 15000), Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C4"].ToString())))
 													* 0.7454);
 										break;
 									default:
 //  W(n,z,t) = K1*z^C1*n^C2*[p(n)/(2*25.4)]^C3-C4*[p(n)/(2*25.4)]     [KBt]
-										nMin = (Utilities.Utilities.ConvertToDouble(v[i]["K1"].ToString())
+										plateRating = (Utilities.Utilities.ConvertToDouble(v[i]["K1"].ToString())
 													* Math.Pow(z1,
-															Utilities.Utilities.ConvertToDouble(vTypes[i98]["C1"].ToString()))
-													* Math.Pow(nMax,
-															Utilities.Utilities.ConvertToDouble(vTypes[i98]["C2"].ToString()))
+															Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C1"].ToString()))
+													* Math.Pow(n,
+															Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C2"].ToString()))
 													* Math.Pow(((Utilities.Utilities.ConvertToDouble(v[i]["pitch"].ToString())
 																	/ 2d)
 																	/ 25.4),
-															(Utilities.Utilities.ConvertToDouble(vTypes[i98]["C3"].ToString())
-																	- (Utilities.Utilities.ConvertToDouble(vTypes[i98]["C4"].ToString())
+															(Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C3"].ToString())
+																	- (Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C4"].ToString())
 																			* (Utilities.Utilities.ConvertToDouble(v[i]["pitch"].ToString())
 																					/ 2d)
 																			/ 25.4)))
@@ -416,44 +416,44 @@ namespace PTChainCalc
 // W(n,z,t) = 1000*K2*[n/nJk]^C5*[p(n)/(25.4*2)]^C6*(t/15000)^C4      [KBt]
 										WRR = (1000d
 													* (Utilities.Utilities.ConvertToDouble(v[i]["K2"].ToString())
-															* Math.Pow((z1 / nMax),
-																	Utilities.Utilities.ConvertToDouble(vTypes[i98]["C5"].ToString()))
+															* Math.Pow((z1 / n),
+																	Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C5"].ToString()))
 															* Math.Pow(((Utilities.Utilities.ConvertToDouble(v[i]["pitch"].ToString())
 																			/ 2d)
 																			/ 25.4),
-																	Utilities.Utilities.ConvertToDouble(vTypes[i98]["C6"].ToString()))
-															* Math.Pow((nTemp / 15000), Utilities.Utilities.ConvertToDouble(vTypes[i98]["C4"].ToString())))
+																	Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C6"].ToString()))
+															* Math.Pow((lifeHours / 15000), Utilities.Utilities.ConvertToDouble(vTypes[typeIndex]["C4"].ToString())))
 													* 0.7454);
 										break;
 									}
 									// Takes the lower of the two ratings, then scales it for the
 									// number of strands.
-									if ((nMin > WRR))
+									if ((plateRating > WRR))
 									{
 										W_max = (WRR * strandFactor);
 									}
 									else
 									{
-										W_max = (nMin * strandFactor);
+										W_max = (plateRating * strandFactor);
 									}
 									correctionApplied = false; // Проверка на применение корректировки
-									testInt = 0; // Номер корректировки (цвет ячейки)
+									correctionNumber = 0; // Номер корректировки (цвет ячейки)
 									// Up to six correction ranges are checked in order, and only
-									// the first one that matches is applied. testInt is that
+									// the first one that matches is applied. correctionNumber is that
 									// range's 1-based number, which selects style
 									// sColor1..sColor6. Null entries are skipped but still count
 									// toward the number.
 									for (int g = 0; (g <= 5); g = (g + 1))
 									{
-										testInt = (testInt + 1);
+										correctionNumber = (correctionNumber + 1);
 										if ((this.arrCorr[g] != null))
 										{
 											// Index meaning: [0]/[1] are the inclusive speed
 											// bounds, [2]/[3] the inclusive tooth bounds and [4] a
 											// percentage. For example, 10 turns 5.00 into 5.50,
 											// and -10 turns it into 4.50.
-											if ((((i2 >= Utilities.Utilities.ConvertToDouble(this.arrCorr[g][0].ToString()))
-														&& (i2 <= Utilities.Utilities.ConvertToDouble(this.arrCorr[g][1].ToString())))
+											if ((((rpm >= Utilities.Utilities.ConvertToDouble(this.arrCorr[g][0].ToString()))
+														&& (rpm <= Utilities.Utilities.ConvertToDouble(this.arrCorr[g][1].ToString())))
 														&& ((z >= Utilities.Utilities.ConvertToDouble(this.arrCorr[g][2].ToString()))
 														&& (z <= Utilities.Utilities.ConvertToDouble(this.arrCorr[g][3].ToString())))))
 											{
@@ -464,14 +464,14 @@ namespace PTChainCalc
 										}
 									}
 									// The first speed row has no previous values, so every cell is
-									// written. col8 is not updated on this row, so the next row's
+									// written. previousValues is not updated on this row, so the next row's
 									// comparison finds empty cells and writes unconditionally.
-									if ((i2 == int.Parse(this.tbSpeedRangeMin.Text)))
+									if ((rpm == int.Parse(this.tbSpeedRangeMin.Text)))
 									{
 										if ((correctionApplied == true))
 										{
 											absRow.Cells.Add(new WorksheetCell(Math.Round(W_max, 2).ToString(), dtNumber,
-														("sColor" + testInt.ToString())));
+														("sColor" + correctionNumber.ToString())));
 										}
 										else
 										{
@@ -481,13 +481,13 @@ namespace PTChainCalc
 									}
 									else
 									{
-										if (((col8.Rows[0][(curCol - 1)] != null)
-													&& (col8.Rows[0][(curCol - 1)].ToString() != "")))
+										if (((previousValues.Rows[0][(curCol - 1)] != null)
+													&& (previousValues.Rows[0][(curCol - 1)].ToString() != "")))
 										{
 											// A rating lower than the same column's value on the
 											// previous speed row is shown as a grey empty cell
 											// instead of a number.
-											if ((W_max < Utilities.Utilities.ConvertToDouble(col8.Rows[0][(curCol - 1)].ToString())))
+											if ((W_max < Utilities.Utilities.ConvertToDouble(previousValues.Rows[0][(curCol - 1)].ToString())))
 											{
 												absRow.Cells.Add(new WorksheetCell("", dtString, "sEmpty"));
 											}
@@ -496,7 +496,7 @@ namespace PTChainCalc
 												if ((correctionApplied == true))
 												{
 													absRow.Cells.Add(new WorksheetCell(Math.Round(W_max, 2).ToString(), dtNumber,
-																("sColor" + testInt.ToString())));
+																("sColor" + correctionNumber.ToString())));
 												}
 												else
 												{
@@ -510,7 +510,7 @@ namespace PTChainCalc
 											if ((correctionApplied == true))
 											{
 												absRow.Cells.Add(new WorksheetCell(Math.Round(W_max, 2).ToString(), dtNumber,
-															("sColor" + testInt.ToString())));
+															("sColor" + correctionNumber.ToString())));
 											}
 											else
 											{
@@ -520,16 +520,16 @@ namespace PTChainCalc
 										}
 										if ((curCol == numOfTeeth))
 										{
-											if ((((col8.Rows[0][("c" + numOfTeeth)] != null)
-														&& (col8.Rows[0][("c" + numOfTeeth)].ToString() != ""))
-														&& (W_max < Utilities.Utilities.ConvertToDouble(col8.Rows[0][("c" + numOfTeeth)].ToString()))))
+											if ((((previousValues.Rows[0][("c" + numOfTeeth)] != null)
+														&& (previousValues.Rows[0][("c" + numOfTeeth)].ToString() != ""))
+														&& (W_max < Utilities.Utilities.ConvertToDouble(previousValues.Rows[0][("c" + numOfTeeth)].ToString()))))
 											{
 												terminator = true;
 											}
 										}
 										// Stores the unrounded value for the next row's
 										// comparison, even when the cell was written as empty.
-										col8.Rows[0][(curCol - 1)] = W_max;
+										previousValues.Rows[0][(curCol - 1)] = W_max;
 										curCol = (curCol + 1);
 									}
 								}

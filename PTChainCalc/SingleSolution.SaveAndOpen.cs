@@ -97,12 +97,12 @@ namespace PTChainCalc
                     Utilities.Utilities.ConvertToDouble(tbCD.Text);
                     Drawings.drwSingle(gridDrwInput, inp.Pitch, Utilities.Utilities.ConvertToDouble(cmbDriveR.Text), Utilities.Utilities.ConvertToDouble(cmbDriveN.Text), Utilities.Utilities.ConvertToDouble(tbCD.Text), selectedType, vSprockets);
                 }
-                catch (Exception ex5)
+                catch (Exception ex)
                 {
                     Drawings.drwSingle(gridDrwInput, inp.Pitch, Utilities.Utilities.ConvertToDouble(cmbDriveR.Text), Utilities.Utilities.ConvertToDouble(cmbDriveN.Text), Utilities.Utilities.ConvertToDouble("0"), selectedType, vSprockets);
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
             }
         }
@@ -147,7 +147,7 @@ namespace PTChainCalc
                 Drawings.driveNDsgn = "";
                 Drawings.drwSingle(gridDrwInput, inp.Pitch, Utilities.Utilities.ConvertToDouble(cmbDriveR.Text), Utilities.Utilities.ConvertToDouble(cmbDriveN.Text), Utilities.Utilities.ConvertToDouble(tbCD.Text), selectedType, vSprockets);
             }
-            catch (Exception ex5)
+            catch (Exception ex)
             {
             }
             // Set outside the try block, so the strand count resets even when recalculating or
@@ -224,8 +224,8 @@ namespace PTChainCalc
             cmbChainType.ItemsSource = null;
             // The listed ids are left out of the chain types offered, and sortno sets the display
             // order.
-            DataView vChains = Calculation.Calculation.getViewForCalculation("select id, name, sortno, C1, C2, C3, C4, C5, C6, C7, MultipleStrand from Chains where id not in ('E', 'G', 'H', 'J', 'K') order by sortno");
-            cmbChainType.ItemsSource = vChains;
+            DataView vChainTypes = Calculation.Calculation.getViewForCalculation("select id, name, sortno, C1, C2, C3, C4, C5, C6, C7, MultipleStrand from Chains where id not in ('E', 'G', 'H', 'J', 'K') order by sortno");
+            cmbChainType.ItemsSource = vChainTypes;
             cmbChainType.SelectedIndex = 0;
 
             cmbChainSubType.ItemsSource = null;
@@ -315,8 +315,8 @@ namespace PTChainCalc
        
         private void btnHelp_Click(object sender, RoutedEventArgs e)
         {
-            // The help text is passed through the shared field str. The Help window reads it, so
-            // it must be set before the window is shown.
+            // The help text is also read into the shared field str. The Help window loads its own
+            // copy from the database and does not read str.
             str = Utilities.Utilities.getOneDatabaseValue("select * from Help where id=1 and lng_id=" + Settings.Default.lngId, "txt").Replace("<br>", "\n");
 
             Help win = new Help();
@@ -388,8 +388,8 @@ namespace PTChainCalc
             // Write the calculation to the selected file 
             if (result == true)
             {
-                string n1 = dlg.FileName;
-                File.WriteAllText(n1, writeFile());
+                string fileName = dlg.FileName;
+                File.WriteAllText(fileName, writeFile());
             }
             e.Handled = true;
         }
@@ -554,11 +554,11 @@ namespace PTChainCalc
             // getSelectedDimen is called twice with the same tag. The second call sets the final
             // value.
             selectedDimen = getSelectedDimen(lbl.Tag.ToString());
-            string s1 = lbl.Tag.ToString();
-            selectedDimen = getSelectedDimen(s1);
+            string dimenKey = lbl.Tag.ToString();
+            selectedDimen = getSelectedDimen(dimenKey);
             strSelectedDimenName = btn.Name;
             strSelectedDimen = lbl.Tag.ToString();
-            inp.Pitch = getSelectedPitch(s1);
+            inp.Pitch = getSelectedPitch(dimenKey);
 
             // These lists depend on the pitch and the type, so they must be filled before the
             // saved values are put into the combos.
@@ -600,7 +600,7 @@ namespace PTChainCalc
                 Drawings.driveNDsgn = "";
                 Drawings.drwSingle(gridDrwInput, inp.Pitch, Utilities.Utilities.ConvertToDouble(cmbDriveR.Text), Utilities.Utilities.ConvertToDouble(cmbDriveN.Text), Utilities.Utilities.ConvertToDouble(tbCD.Text), selectedType, vSprockets);
             }
-            catch (Exception ex5)
+            catch (Exception ex)
             {
             }
         }
@@ -648,8 +648,8 @@ namespace PTChainCalc
             // Write the correction table to the selected file 
             if (result == true)
             {
-                string n1 = dlg.FileName;
-                File.WriteAllText(n1, writeFilePowCorr());
+                string fileName = dlg.FileName;
+                File.WriteAllText(fileName, writeFilePowCorr());
             }
             e.Handled = true;
         }

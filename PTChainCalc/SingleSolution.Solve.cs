@@ -1,5 +1,5 @@
 namespace PTChainCalc {
-    public partial class SingleSolution : System.Windows.Window, System.Windows.Markup.IComponentConnector {
+    public partial class SingleSolution : System.Windows.Window {
         /// <summary>
         /// Each setting is written as [key][VALUE]text[/VALUE][/key] on its own CRLF line.
         /// readFilePowCorr reads back the same keys, so both lists must be changed together.
@@ -74,8 +74,7 @@ namespace PTChainCalc {
                 // An '-- All --' row with ord 0 is added. Index 0 is selected first, so a subtype
                 // value that does not match leaves '-- All --' selected.
                 string sqlChainSubType = "select '-- All --' as name, 0 as pitch, 0 as numrows, 0 as K1, 0 as K2, 0 as ord from ChainsDimensions union select name, pitch, numrows, K1, K2, ord from ChainsDimensions where id = '" + escapeSqlValue(cmbChainType.SelectedValue) + "' order by ord";
-                System.Data.DataView viewChainSubType = null;
-                viewChainSubType = PTChainCalc.Calculation.Calculation.getViewForCalculation(sqlChainSubType);
+                System.Data.DataView viewChainSubType = PTChainCalc.Calculation.Calculation.getViewForCalculation(sqlChainSubType);
                 cmbChainSubType.ItemsSource = viewChainSubType;
                 cmbChainSubType.SelectedIndex = 0;
                 cmbChainSubType.SelectedValue = PTChainCalc.Calculation.Calculation.getStringFromFile(s, "chainSubType", true);
@@ -236,9 +235,9 @@ namespace PTChainCalc {
             W150 = 2 * tb_C_req / PTChainCalc.Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString()) + (tb_z1 + tb_z2) / 2 + System.Math.Pow((tb_z2 - tb_z1) / (2 * System.Math.PI), 2) * PTChainCalc.Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString()) / tb_C_req;
             // Half of W150 is rounded to the nearest whole number and doubled, so the proposed
             // link count is always even. Example: W150 = 101.3 gives X150 = 51 and Y150 = 102.
-            X150 = System.Math.Truncate((double)(W150 / 2.0 + 0.5));
+            X150 = System.Math.Truncate(W150 / 2.0 + 0.5);
             Y150 = (X150 * 2);
-            Z150 = System.Math.Truncate((double)(W150 + 0.5));
+            Z150 = System.Math.Truncate(W150 + 0.5);
             tb_ChLinks_prop = Y150;
             tb_ChLinks = inp.NoLinks;
 
@@ -413,16 +412,16 @@ namespace PTChainCalc {
             }
 
 
-            bool r = true;
+            bool isAccepted = true;
             // A driving sprocket designation that contains any non-standard pattern gets message
             // 101 alone. The catalogue checks for 102 and 103 are skipped in that case.
             for (int i = 0; i < nonStandardDesigns.Count; i++) {
                 if (res.DriveRDsgn.Contains(nonStandardDesigns[i].ToString())) {
-                    r = false;
+                    isAccepted = false;
                     break;
                 }
             }
-            if (!r) {
+            if (!isAccepted) {
                 vMessages.RowFilter = "id = " + 101;
                 res.gridMessages += vMessages[0]["txt"].ToString() + " ";
                 res.detailMessages += vMessages[0]["txt"].ToString() + "\r\n";

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using PTChainCalc.Calculation;
-using cv = PTChainCalc.Utilities.Utilities;
 using PTChainCalc.Classes;
 using PTChainCalc.DataClasses;
 using PTChainCalc.Utilities;
@@ -25,7 +24,7 @@ namespace PTChainCalc
             dgListOfResults.ItemsSource = null;
 
             str = "select top 1 * from ChainDimensions where chaintype='" + selectedType.Replace("'", "''") + "' and left(number, " + strSelectedDimen.Length + ")='" + strSelectedDimen.Replace("'", "''") + "'";
-            selectedDimen = int.Parse(cv.getOneDatabaseValue(str, "id"));
+            selectedDimen = int.Parse(Utilities.Utilities.getOneDatabaseValue(str, "id"));
 
             str = "select ID, name, C1, C2, C3, C4, C5, C6, C7, MultipleStrand, ChainTypeCoef, MaxSpeedCoef " +
                 "from Chains where ID = '" + selectedType.Replace("'", "''") + "'";
@@ -53,8 +52,8 @@ namespace PTChainCalc
             // Korak 1 : Izracunavanje ukljucenog odnosa
             I_req = inp.DriveRSpeed / inp.DriveNSpeed;
 
-            tb_z1 = (double) inp.DriveRNoTeeth;
-            tb_z2 = (double) inp.DriveNNoTeeth;
+            tb_z1 = inp.DriveRNoTeeth;
+            tb_z2 = inp.DriveNNoTeeth;
 
             // Reduce chain type coefficient, when chainType is equal to 'F'
             switch (selectedType)
@@ -86,22 +85,22 @@ namespace PTChainCalc
                 PpTable = MultipleStrand *
                           Calculation.Calculation.getTransfferedPower(tb_z1, tb_z2, inp.DriveRSpeed, tb_n2,
                               (vTypes[0]["ID"].ToString()),
-                              cv.ConvertToDouble(vTypes[0]["C1"].ToString()), cv.ConvertToDouble(vTypes[0]["C2"].ToString()),
-                              cv.ConvertToDouble(vTypes[0]["C3"].ToString()), cv.ConvertToDouble(vTypes[0]["C4"].ToString()),
-                              cv.ConvertToDouble(vTypes[0]["C5"].ToString()), cv.ConvertToDouble(vTypes[0]["C6"].ToString()),
-                              cv.ConvertToDouble(vTypes[0]["C7"].ToString()), cv.ConvertToDouble(vDimensions[0]["K1"].ToString()),
-                              cv.ConvertToDouble(vDimensions[0]["K2"].ToString()), cv.ConvertToDouble(vDimensions[0]["pitch"].ToString()), Life);
+                              Utilities.Utilities.ConvertToDouble(vTypes[0]["C1"].ToString()), Utilities.Utilities.ConvertToDouble(vTypes[0]["C2"].ToString()),
+                              Utilities.Utilities.ConvertToDouble(vTypes[0]["C3"].ToString()), Utilities.Utilities.ConvertToDouble(vTypes[0]["C4"].ToString()),
+                              Utilities.Utilities.ConvertToDouble(vTypes[0]["C5"].ToString()), Utilities.Utilities.ConvertToDouble(vTypes[0]["C6"].ToString()),
+                              Utilities.Utilities.ConvertToDouble(vTypes[0]["C7"].ToString()), Utilities.Utilities.ConvertToDouble(vDimensions[0]["K1"].ToString()),
+                              Utilities.Utilities.ConvertToDouble(vDimensions[0]["K2"].ToString()), Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString()), Life);
 
                 // The same rating is computed at a driving speed 10 rpm higher, so the code can
                 // see whether the rating is still rising at the input speed.
                 PpTableNext = MultipleStrand *
                           Calculation.Calculation.getTransfferedPower(tb_z1, tb_z2, inp.DriveRSpeed + 10, tb_n2,
                               (vTypes[0]["ID"].ToString()),
-                              cv.ConvertToDouble(vTypes[0]["C1"].ToString()), cv.ConvertToDouble(vTypes[0]["C2"].ToString()),
-                              cv.ConvertToDouble(vTypes[0]["C3"].ToString()), cv.ConvertToDouble(vTypes[0]["C4"].ToString()),
-                              cv.ConvertToDouble(vTypes[0]["C5"].ToString()), cv.ConvertToDouble(vTypes[0]["C6"].ToString()),
-                              cv.ConvertToDouble(vTypes[0]["C7"].ToString()), cv.ConvertToDouble(vDimensions[0]["K1"].ToString()),
-                              cv.ConvertToDouble(vDimensions[0]["K2"].ToString()), cv.ConvertToDouble(vDimensions[0]["pitch"].ToString()), Life);
+                              Utilities.Utilities.ConvertToDouble(vTypes[0]["C1"].ToString()), Utilities.Utilities.ConvertToDouble(vTypes[0]["C2"].ToString()),
+                              Utilities.Utilities.ConvertToDouble(vTypes[0]["C3"].ToString()), Utilities.Utilities.ConvertToDouble(vTypes[0]["C4"].ToString()),
+                              Utilities.Utilities.ConvertToDouble(vTypes[0]["C5"].ToString()), Utilities.Utilities.ConvertToDouble(vTypes[0]["C6"].ToString()),
+                              Utilities.Utilities.ConvertToDouble(vTypes[0]["C7"].ToString()), Utilities.Utilities.ConvertToDouble(vDimensions[0]["K1"].ToString()),
+                              Utilities.Utilities.ConvertToDouble(vDimensions[0]["K2"].ToString()), Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString()), Life);
 
                 // Poveravanje provera validnosti ulaznih podataka, da u slucaju da je max broja okretaja manji od ulaznog, preniesena snaga opada 
                 // a ne raste
@@ -124,39 +123,39 @@ namespace PTChainCalc
                 // The order of corrections is powercorr first, then temperature, then the odd-link
                 // penalty. All three multiply PpTable, which is the value reported as
                 // TransferredPower.
-                PpTable = PpTable * cv.ConvertToDouble(vDimensions[0]["powercorr"].ToString());
+                PpTable = PpTable * Utilities.Utilities.ConvertToDouble(vDimensions[0]["powercorr"].ToString());
                 if (inp.Temperature != null)
                 {
-                    String str = inp.Temperature.ToString();
+                    String temperature = inp.Temperature.ToString();
 
                     if (Properties.Settings.Default.ImperialUnits)
                     {
                         // The temperature table is in Celsius, so imperial input is converted
                         // first.
-                        str = UnitConverter.ConvertFToC((double)inp.Temperature).ToString();
+                        temperature = UnitConverter.ConvertFToC((double)inp.Temperature).ToString();
                     }
 
                     // The row filter is an expression string, so a comma decimal separator is
                     // changed to a point before the filter is built. The interval is open below
                     // and closed above, for example 20 > TempMin and 20 <= TempMax.
-                    vTempCoeff.RowFilter = str.Replace(",", ".") + " > TempMin and "
-                                          + str.Replace(",", ".") + " <= TempMax ";
+                    vTempCoeff.RowFilter = temperature.Replace(",", ".") + " > TempMin and "
+                                          + temperature.Replace(",", ".") + " <= TempMax ";
                     // A temperature outside every row leaves the power unchanged.
                     if (vTempCoeff.Count > 0)
                     {
-                        PpTable = PpTable * cv.ConvertToDouble(vTempCoeff[0]["TempCoeff"].ToString());
+                        PpTable = PpTable * Utilities.Utilities.ConvertToDouble(vTempCoeff[0]["TempCoeff"].ToString());
                     }
                 }
 
                 // This is the pitch-circle diameter, p / sin(pi/z). For example, p = 25.4 and z =
                 // 19 give about 154.3 mm.
-                tb_D1 = inp.Pitch / Math.Sin(Math.PI / (double) tb_z1);
-                tb_D2 = inp.Pitch / Math.Sin(Math.PI / (double) tb_z2);
+                tb_D1 = inp.Pitch / Math.Sin(Math.PI / tb_z1);
+                tb_D2 = inp.Pitch / Math.Sin(Math.PI / tb_z2);
                 // The chain speed is in m/s when D1 is in mm and the speed is in rpm: pi * D * n /
                 // 60000.
                 tb_v = (Math.PI * tb_D1 * inp.DriveRSpeed) / 60000;
 
-                tb_C_optimal = 40 * cv.ConvertToDouble(vDimensions[0]["pitch"].ToString());
+                tb_C_optimal = 40 * Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString());
 
                 tb_C_req = inp.CenterDistance;
 
@@ -168,8 +167,8 @@ namespace PTChainCalc
                 // This estimates the link count from the centre distance: 2C/p + (z1+z2)/2 +
                 // ((z2-z1)/2pi)^2 * p/C. For example, C = 1000, p = 25.4, z1 = 19 and z2 = 38 give
                 // about 108.3.
-                W150 = 2 * tb_C_req / cv.ConvertToDouble(vDimensions[0]["pitch"].ToString()) + (tb_z1 + tb_z2) / 2 +
-                       Math.Pow(((tb_z2 - tb_z1) / (2 * Math.PI)), 2) * cv.ConvertToDouble(vDimensions[0]["pitch"].ToString()) / tb_C_req;
+                W150 = 2 * tb_C_req / Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString()) + (tb_z1 + tb_z2) / 2 +
+                       Math.Pow(((tb_z2 - tb_z1) / (2 * Math.PI)), 2) * Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString()) / tb_C_req;
                 // X150 rounds half the estimate, and Y150 doubles it, so the proposed link count
                 // is always even, for example 108.3 gives 108.
                 X150 = Math.Truncate((W150 / 2) + 0.5);
@@ -217,11 +216,11 @@ namespace PTChainCalc
                 }
             }
 
-            tb_L = tb_ChLinks * cv.ConvertToDouble(vDimensions[0]["pitch"].ToString());
+            tb_L = tb_ChLinks * Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString());
             // The actual centre distance is recomputed from the user's link count, not from the
             // requested distance.
             tb_C = Calculation.Calculation.getCenterDistance(tb_ChLinks, tb_z1, tb_z2,
-                cv.ConvertToDouble(vDimensions[0]["pitch"].ToString()));
+                Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString()));
 
             if (Properties.Settings.Default.ImperialUnits)
             {
@@ -230,7 +229,7 @@ namespace PTChainCalc
             }
 
 
-            K9 = cv.ConvertToDouble(vTypes[0]["ChainTypeCoef"].ToString());
+            K9 = Utilities.Utilities.ConvertToDouble(vTypes[0]["ChainTypeCoef"].ToString());
 
             if (tb_i < 1)
             {
@@ -243,12 +242,12 @@ namespace PTChainCalc
                 i_1 = tb_i;
             }
 
-            C_Pitch = tb_C / cv.ConvertToDouble(vDimensions[0]["pitch"].ToString());
+            C_Pitch = tb_C / Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString());
             // K8 and tb_P155 divide by ServiceFactor, so a zero service factor gives infinities.
             K8 = Calculation.Calculation.tblAprox("PFriction", i_1, C_Pitch, "LILI", vPFriction) *
                 (1/ inp.ServiceFactor);
 
-            PiMpa = Calculation.Calculation.tblAprox("BPressure", Math.Min((double)tb_z1, (double)tb_z2), tb_v, "LILI", vBPressure);
+            PiMpa = Calculation.Calculation.tblAprox("BPressure", Math.Min(tb_z1, tb_z2), tb_v, "LILI", vBPressure);
             sigma_tbl = PiMpa * K9 * K8;
 
             // Sve sile su u [kN]
@@ -260,21 +259,21 @@ namespace PTChainCalc
             }
 
             // The centrifugal force is q*v^2, with q taken from the dimension row.
-            tb_Fc = cv.ConvertToDouble(vDimensions[0]["q"].ToString()) * Math.Pow(tb_v, 2);
+            tb_Fc = Utilities.Utilities.ConvertToDouble(vDimensions[0]["q"].ToString()) * Math.Pow(tb_v, 2);
             tb_Fr = tb_Fu + tb_Fc;
 
             //Provera da li je vrednost paran broj clanaka
             if (!((int)(tb_ChLinks / 2) == (tb_ChLinks / 2.0)))
             {
-                tb_FB = cv.ConvertToDouble(vDimensions[0]["fb"].ToString()) * 0.8;
+                tb_FB = Utilities.Utilities.ConvertToDouble(vDimensions[0]["fb"].ToString()) * 0.8;
             }
             else
             {
-                tb_FB = cv.ConvertToDouble(vDimensions[0]["fb"].ToString());
+                tb_FB = Utilities.Utilities.ConvertToDouble(vDimensions[0]["fb"].ToString());
             }
 
             tb_Safety_S = tb_FB / tb_Fr;
-            tb_Sigma = tb_Fr / cv.ConvertToDouble(vDimensions[0]["f"].ToString());
+            tb_Sigma = tb_Fr / Utilities.Utilities.ConvertToDouble(vDimensions[0]["f"].ToString());
             // The dynamic safety uses the working force multiplied by the service factor, while
             // the static safety uses the working force alone.
             tb_Safety_D = tb_FB / (tb_Fr * inp.ServiceFactor);
@@ -299,14 +298,14 @@ namespace PTChainCalc
 
 
             tb_P155 = Calculation.Calculation.tblAprox("BPressure", SS_Z, tb_v, "LILI", vBPressure) *
-                      Calculation.Calculation.tblAprox("PFriction", i_1, tb_C / cv.ConvertToDouble(vDimensions[0]["pitch"].ToString()), "LILI", vPFriction) *
+                      Calculation.Calculation.tblAprox("PFriction", i_1, tb_C / Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString()), "LILI", vPFriction) *
                       chainTypeCoef *
                       1 / inp.ServiceFactor;
 
             tb_Safety_P = tb_P155 / tb_Sigma;
 
 
-            X155 = cv.ConvertToDouble(vTypes[0]["MaxSpeedCoef"].ToString());
+            X155 = Utilities.Utilities.ConvertToDouble(vTypes[0]["MaxSpeedCoef"].ToString());
 
             switch (vTypes[0]["ID"].ToString())
             {
@@ -318,9 +317,9 @@ namespace PTChainCalc
                     // For types other than F and C, the speed coefficient is 0.3 + (p in
                     // inches)/2, capped at 0.6. For example, 12.7 mm gives 0.55, and 25.4 mm gives
                     // 0.8, which is capped to 0.6.
-                    if (0.6 > 0.3 + (cv.ConvertToDouble(vDimensions[0]["pitch"].ToString()) / 25.4) / 2)
+                    if (0.6 > 0.3 + (Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString()) / 25.4) / 2)
                     {
-                        X155 = 0.3 + (cv.ConvertToDouble(vDimensions[0]["pitch"].ToString()) / 25.4) / 2;
+                        X155 = 0.3 + (Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString()) / 25.4) / 2;
                     }
                     else
                     {
@@ -332,21 +331,21 @@ namespace PTChainCalc
             // Pitch is converted to inches with /25.4, and Fu is converted from N to kip-force
             // with *0.22481*0.001. The result W155 is a limiting sprocket speed in rpm.
             W155 = 1000 * Math.Pow(82.5/
-                                   ((Math.Pow(7.95, cv.ConvertToDouble(vDimensions[0]["pitch"].ToString())/25.4))*
+                                   ((Math.Pow(7.95, Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString())/25.4))*
                                     (Math.Pow(1.0278, tb_z1))*
                                     (Math.Pow(1.323, (tb_Fu*0.22481 * 0.001)))),
-                1/(1.59*(Math.Log10(cv.ConvertToDouble(vDimensions[0]["pitch"].ToString())/25.4))+1.873));
+                1/(1.59*(Math.Log10(Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString())/25.4))+1.873));
 
             // The limiting rpm becomes a chain speed in m/s over the small-sprocket pitch circle,
             // scaled by X155.
             v_max = (W155 / 60) * (tb_D1 * Math.PI) / 1000 * X155;
 
-            tb_P153 = Calculation.Calculation.tblAprox("SafetyS", cv.ConvertToDouble(vDimensions[0]["pitch"].ToString()), tb_v, "LILI", vSafetyS);
-            tb_P154 = Calculation.Calculation.tblAprox("SafetyD", cv.ConvertToDouble(vDimensions[0]["pitch"].ToString()), SS_RPM, "LILI", vSafetyD);
+            tb_P153 = Calculation.Calculation.tblAprox("SafetyS", Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString()), tb_v, "LILI", vSafetyS);
+            tb_P154 = Calculation.Calculation.tblAprox("SafetyD", Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString()), SS_RPM, "LILI", vSafetyD);
 
             res = new ResultsData();
 
-            res.Pitch = cv.ConvertToDouble(vDimensions[0]["pitch"].ToString());
+            res.Pitch = Utilities.Utilities.ConvertToDouble(vDimensions[0]["pitch"].ToString());
             res.NoStrands = strands;
 
              vChains.RowFilter = "ID = '" + vTypes[0]["ID"].ToString() + "'";
@@ -434,20 +433,20 @@ namespace PTChainCalc
                 res.detailMessages += vMessages[0]["txt"].ToString() + "\r\n";
             }
 
-            bool foundNonStdDsgn = true;
-            // Despite its name, foundNonStdDsgn becomes false when the driving designation
+            bool isAccepted = true;
+            // isAccepted becomes false when the driving designation
             // contains a listed non-standard design. In that case only message 101 is added, and
             // the catalogue checks 102 and 103 are skipped.
             for (int j = 0; j < nonStandardDesigns.Count; j++)
             {
                 if (res.DriveRDsgn.Contains(nonStandardDesigns[j].ToString()))
                 {
-                    foundNonStdDsgn = false;
+                    isAccepted = false;
                     break;
                 }
             }
 
-            if (!foundNonStdDsgn)
+            if (!isAccepted)
             {
                 // Dodavanje obavestenja u slucaju da se radi o nestandardnom cevcaniku iz tabele
                 vMessages.RowFilter = "id = 101";

@@ -266,7 +266,7 @@ namespace PTChainCalc
             }
 
             // The pitch and the pull are put into inch and pound-force units before this formula
-            // is applied. The result is a speed in rpm; line 234 turns it into a chain speed using
+            // is applied. The result is a speed in rpm; v_max below turns it into a chain speed using
             // the driver pitch diameter.
             W155 = 1000 * Math.Pow((82.5 / (Math.Pow(7.95, (Utilities.Utilities.ConvertToDouble(vDimensions[i]["pitch"].ToString()) / 25.4)) *
                 Math.Pow(1.0278, tb_z1) *

@@ -310,24 +310,24 @@ using PTChainCalc.InputValidators;
             #endregion
             // Both sprocket lists run the same query. Each combo gets its own DataView so that
             // selecting in one does not move the current row of the other.
-            DataView cmbSprockets1 = Calculation.Calculation.getViewForCalculation(
+            DataView vDriveRTeeth = Calculation.Calculation.getViewForCalculation(
                 "select distinct noteeth from CALNORASprockets " +
                 "where pitch=" + pitch.ToString().Replace(",", ".") + 
                 " and [type] in (" + strType + ") and pbtb=" + strPbtb +
                 " and numrows=" + nRows + 
                 " and chaintype like '%" + ch + "%' " +
                 "order by noteeth");
-            cmbDriveR.ItemsSource = cmbSprockets1;
+            cmbDriveR.ItemsSource = vDriveRTeeth;
             cmbDriveR.SelectedIndex = 0;
 
-            DataView cmbSprockets2 = Calculation.Calculation.getViewForCalculation(
+            DataView vDriveNTeeth = Calculation.Calculation.getViewForCalculation(
                 "select distinct noteeth from CALNORASprockets " +
                 "where pitch=" + pitch.ToString().Replace(",", ".") +
                 " and [type] in (" + strType + ") and pbtb=" + strPbtb +
                 " and numrows=" + nRows +
                 " and chaintype like '%" + ch + "%' " +
                 "order by noteeth");
-            cmbDriveN.ItemsSource = cmbSprockets2;
+            cmbDriveN.ItemsSource = vDriveNTeeth;
             cmbDriveN.SelectedIndex = 0;
         }
 
@@ -464,7 +464,7 @@ using PTChainCalc.InputValidators;
             // unit. For example, a 12.7 mm pitch gives 508 mm or 20 in.
             if (Properties.Settings.Default.ImperialUnits)
             {
-                tbCD.Text = ((double)Math.Round(40 * UnitConverter.ConvertMMToInch(inp.Pitch), 2)).ToString();
+                tbCD.Text = Math.Round(40 * UnitConverter.ConvertMMToInch(inp.Pitch), 2).ToString();
             }
             else
             {
@@ -608,10 +608,10 @@ using PTChainCalc.InputValidators;
                 Drawings.driveRDsgn = res.DriveRDsgn;
                 Drawings.driveNDsgn = res.DriveNDsgn;
 
-                Drawings.drwSingle(gridDrw, (double)res.Pitch,
-                    (double)res.DriveRNoTeeth,
-                    (double)res.DriveNNoTeeth,
-                    (double)res.CenterDistance,
+                Drawings.drwSingle(gridDrw, res.Pitch,
+                    res.DriveRNoTeeth,
+                    res.DriveNNoTeeth,
+                    res.CenterDistance,
                     selectedType, vSprockets);
 
                 Calculation.Calculation.numRows = 0;

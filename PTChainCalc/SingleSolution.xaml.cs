@@ -171,8 +171,8 @@ namespace PTChainCalc
                 // changeDimenBackground set it to "1" on exactly one button and "0" on the rest.
                 if (currentButton.Tag.ToString() == "1")
                 {
-                    TextBlock tbTemp = (TextBlock)(this.FindName("lblType" + i));
-                    ChainType = tbTemp.Text.ToString();
+                    TextBlock lblType = (TextBlock)(this.FindName("lblType" + i));
+                    ChainType = lblType.Text.ToString();
                     break;
                 }
             }
@@ -184,10 +184,10 @@ namespace PTChainCalc
                 Button currentButton = (Button)(gridDimensions.FindName("btnDimen" + i));
                 if (currentButton.Tag.ToString() == "1")
                 {
-                    Label tbTemp = (Label)(gridDimensions.FindName("lblDimen" + i));
+                    Label lblDimen = (Label)(gridDimensions.FindName("lblDimen" + i));
                     // The label text becomes "type; dimension". If no dimension is selected, only
                     // the type is shown.
-                    ChainType = ChainType + "; " + tbTemp.Content.ToString();
+                    ChainType = ChainType + "; " + lblDimen.Content.ToString();
                     break;
                 }
             }
@@ -247,12 +247,12 @@ namespace PTChainCalc
         private void tbSprocketsSelection_MouseUp(object sender, RoutedEventArgs e)
         {
             // Only the sprocket options are wanted here, so the units group is hidden.
-            AdditionalSettings teeth = new AdditionalSettings();
-            teeth.gbUnits.Visibility = Visibility.Collapsed;
-            if (teeth.ShowDialog() == true)
+            AdditionalSettings settingsDialog = new AdditionalSettings();
+            settingsDialog.gbUnits.Visibility = Visibility.Collapsed;
+            if (settingsDialog.ShowDialog() == true)
             {
                 // The strands list is rebuilt only when the dialog is confirmed.
-                if (teeth.DialogResult.Value)
+                if (settingsDialog.DialogResult.Value)
                 {
                     fillNoStrandsList(selectedType);
                 }
@@ -407,7 +407,7 @@ namespace PTChainCalc
             // type id goes through sqlEscape first.
             DataView dv = Calculation.Calculation.getViewForCalculation("select dimen, dimen2 from ChainTypeDimension where [type] ='" + sqlEscape(chain_id) + "' order by ord");
             numberOfDimen = dv.Count;
-            int itt = 0;
+            int row = 0;
             int j = 1;
             int k = 0;
             // Gets a fresh name scope on every rebuild. Children.Clear does not unregister names,
@@ -418,9 +418,9 @@ namespace PTChainCalc
                 // The first eight dimensions fill rows 0-7 of the column pair 1/2. From the ninth
                 // on, rows start again at 0 in the column pair 3/4, and k offsets the names so
                 // numbering runs on: the ninth entry is btnDimen9 and lblDimen9.
-                if (itt == 8)
+                if (row == 8)
                 {
-                    itt = 0;
+                    row = 0;
                     j = 3;
                     k = 8;
                 }
@@ -438,7 +438,7 @@ namespace PTChainCalc
                 btn.Focusable = false;
                 btn.Click += new RoutedEventHandler(changeDimenBackground);
                 Grid.SetColumn(btn, j);
-                Grid.SetRow(btn, itt);
+                Grid.SetRow(btn, row);
                 gridDimensions.Children.Add(btn);
 
                 Label lbl = new Label();
@@ -458,17 +458,17 @@ namespace PTChainCalc
                 // imperial units are set.
                 lbl.Tag = dv[i]["dimen"];
                 Grid.SetColumn(lbl, j + 1);
-                Grid.SetRow(lbl, itt);
+                Grid.SetRow(lbl, row);
                 gridDimensions.Children.Add(lbl);
 
                 // Names are 1-based and run without gaps. changeDimenBackground walks
                 // 1..numberOfDimen and getChainType walks 1..Children.Count/2 on the assumption
                 // that both names exist for every index.
-                btn.Name = "btnDimen" + (itt + 1 + k);
-                lbl.Name = "lblDimen" + (itt + 1 + k);
+                btn.Name = "btnDimen" + (row + 1 + k);
+                lbl.Name = "lblDimen" + (row + 1 + k);
                 gridDimensions.RegisterName(btn.Name, btn);
                 gridDimensions.RegisterName(lbl.Name, lbl);
-                itt++;
+                row++;
             }
         }
 
@@ -492,12 +492,12 @@ namespace PTChainCalc
             b.Tag = "1";
             // The matching label shares the button's index, for example btnDimen5 and lblDimen5.
             Label lbl = (Label)(gridDimensions.FindName(b.Name.Replace("btnDimen", "lblDimen")));
-            string select = lbl.Tag.ToString();
+            string dimenKey = lbl.Tag.ToString();
             
-            selectedDimen = getSelectedDimen(select);
+            selectedDimen = getSelectedDimen(dimenKey);
             strSelectedDimen = lbl.Tag.ToString();
             strSelectedDimenName = b.Name;
-            inp.Pitch = getSelectedPitch(select);
+            inp.Pitch = getSelectedPitch(dimenKey);
             opened = false;
             // The strands list depends on both type and dimension, so it is refilled after every
             // dimension pick.
@@ -511,15 +511,13 @@ namespace PTChainCalc
             // key. The key's length decides how many leading characters are compared.
             // getSelectedPitch uses the same query, so both values come from the same row.
             str = "select top 1 * from ChainDimensions where chaintype='" + sqlEscape(selectedType) + "' and left(number, " + s.Length + ")='" + sqlEscape(s) + "'";
-            int res = int.Parse(Utilities.Utilities.getOneDatabaseValue(str, "id"));
-            return res;
+            return int.Parse(Utilities.Utilities.getOneDatabaseValue(str, "id"));
         }
 
         private double getSelectedPitch(string s)
         {
             str = "select top 1 * from ChainDimensions where chaintype='" + sqlEscape(selectedType) + "' and left(number, " + s.Length + ")='" + sqlEscape(s) + "'";
-            double res = Utilities.Utilities.ConvertToDouble(Utilities.Utilities.getOneDatabaseValue(str, "pitch"));
-            return res;
+            return Utilities.Utilities.ConvertToDouble(Utilities.Utilities.getOneDatabaseValue(str, "pitch"));
         }
 
         #endregion chain types adnd dimensions
