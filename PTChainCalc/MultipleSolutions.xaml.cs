@@ -526,7 +526,7 @@ namespace PTChainCalc
                     selectedTypes.Add(str);
                 }
             }
-            return Utilities.Utilities.isEmptyArrayList(selectedTypes);
+            return Utilities.Utilities.isNonEmptyArrayList(selectedTypes);
         }
 
         protected void tb_LostFocus(object sender, RoutedEventArgs e)
@@ -985,14 +985,14 @@ namespace PTChainCalc
 
                         if (inp.Temperature != null)
                         {
-                            String tt = inp.Temperature.ToString();
+                            String temperature = inp.Temperature.ToString();
 
                             if (Properties.Settings.Default.ImperialUnits)
                             {
-                                tt = UnitConverter.ConvertFToC((double)inp.Temperature).ToString();  //if using standard system, input is in the Metric units! Input value is used in database!
+                                temperature = UnitConverter.ConvertFToC((double)inp.Temperature).ToString();  //if using standard system, input is in the Metric units! Input value is used in database!
                             }
 
-                            vTempCoeff.RowFilter = tt.Replace(",", ".") + " > TempMin and " + tt.Replace(",", ".") + " <= TempMax ";
+                            vTempCoeff.RowFilter = temperature.Replace(",", ".") + " > TempMin and " + temperature.Replace(",", ".") + " <= TempMax ";
 
                             if (vTempCoeff.Count > 0)
                             {
@@ -1894,23 +1894,23 @@ namespace PTChainCalc
 
             newRow = detailsTable.NewRow();
             vMessages.RowFilter = "id = 39";
-            string strr = vMessages[0]["txt"].ToString();
+            string strChainToOrder = vMessages[0]["txt"].ToString();
             if (Properties.Settings.Default.ImperialUnits)
             {
                 vMessages.RowFilter = "id = 40";
-                newRow["txt"] = strr + " " + Math.Ceiling(length / UnitConverter.ConvertMMToInch(3300)) + " " + vMessages[0]["txt"];
+                newRow["txt"] = strChainToOrder + " " + Math.Ceiling(length / UnitConverter.ConvertMMToInch(3300)) + " " + vMessages[0]["txt"];
             }
             else
             {
                 if (res.ChainDsgn.IndexOf("10FT") > 0)
                 {
                     vMessages.RowFilter = "id = 40";
-                    newRow["txt"] = strr + " " + Math.Ceiling(length / 3300) + " " + vMessages[0]["txt"];
+                    newRow["txt"] = strChainToOrder + " " + Math.Ceiling(length / 3300) + " " + vMessages[0]["txt"];
                 }
                 else
                 {
                     vMessages.RowFilter = "id = 41";
-                    newRow["txt"] = strr + " " + Math.Ceiling(length / 5000) + " " + vMessages[0]["txt"];
+                    newRow["txt"] = strChainToOrder + " " + Math.Ceiling(length / 5000) + " " + vMessages[0]["txt"];
                 }
             }
             
@@ -2393,42 +2393,42 @@ namespace PTChainCalc
             Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
             dlg.DefaultExt = Properties.Settings.Default.ImperialUnits ? "chmi" : "chm";
             dlg.AddExtension = true;
-            String dt0 = DateTime.Now.Month.ToString();
-            if (dt0.Length < 2)
+            String month = DateTime.Now.Month.ToString();
+            if (month.Length < 2)
             {
-                dt0 = "0" + dt0;
+                month = "0" + month;
             }
-            String dt1 = DateTime.Now.Day.ToString();
-            if (dt1.Length < 2)
+            String day = DateTime.Now.Day.ToString();
+            if (day.Length < 2)
             {
-                dt1 = "0" + dt1;
+                day = "0" + day;
             }
-            String dt4 = DateTime.Now.Hour.ToString();
-            if (dt4.Length < 2)
+            String hour = DateTime.Now.Hour.ToString();
+            if (hour.Length < 2)
             {
-                dt4 = "0" + dt4;
+                hour = "0" + hour;
             }
-            String dt5 = DateTime.Now.Minute.ToString();
-            if (dt5.Length < 2)
+            String minute = DateTime.Now.Minute.ToString();
+            if (minute.Length < 2)
             {
-                dt5 = "0" + dt5;
+                minute = "0" + minute;
             }
-            String dt6 = DateTime.Now.Second.ToString();
-            if (dt6.Length < 2)
+            String second = DateTime.Now.Second.ToString();
+            if (second.Length < 2)
             {
-                dt6 = "0" + dt6;
+                second = "0" + second;
             }
             switch (Properties.Settings.Default.lngId)
             {
                 case 3:
                 {
-                    dlg.FileName = "Zákazník-_Datum a Čas-" + DateTime.Now.Year.ToString() + dt0  + dt1 + "_" + dt4 + dt5 + dt6 + (Properties.Settings.Default.ImperialUnits ? ".chmi" : ".chm");
+                    dlg.FileName = "Zákazník-_Datum a Čas-" + DateTime.Now.Year.ToString() + month  + day + "_" + hour + minute + second + (Properties.Settings.Default.ImperialUnits ? ".chmi" : ".chm");
                     dlg.Filter = Properties.Settings.Default.ImperialUnits ? "Výpočet pro přenos výkonu CALNORA (*.chmi)|*.chmi" : "Výpočet pro přenos výkonu CALNORA (*.chm)|*.chm";
                     break;
                 }
                 default:
                 {
-                    dlg.FileName = "Customer-_DateTime-" + DateTime.Now.Year.ToString() + dt0 + dt1 + "_" + dt4 + dt5 + dt6 + (Properties.Settings.Default.ImperialUnits ? ".chmi" : ".chm");
+                    dlg.FileName = "Customer-_DateTime-" + DateTime.Now.Year.ToString() + month + day + "_" + hour + minute + second + (Properties.Settings.Default.ImperialUnits ? ".chmi" : ".chm");
                     dlg.Filter = Properties.Settings.Default.ImperialUnits ? "CALNORA PT Chain Drive Calculation (*.chmi)|*.chmi" : "CALNORA PT Chain Drive Calculation (*.chm)|*.chm";
                     break;
                 }
@@ -2681,33 +2681,33 @@ namespace PTChainCalc
             dlg.DefaultExt = "cor";
             dlg.AddExtension = true;
 
-            String dt0 = DateTime.Now.Month.ToString();
-            if (dt0.Length < 2)
+            String month = DateTime.Now.Month.ToString();
+            if (month.Length < 2)
             {
-                dt0 = "0" + dt0;
+                month = "0" + month;
             }
-            String dt1 = DateTime.Now.Day.ToString();
-            if (dt1.Length < 2)
+            String day = DateTime.Now.Day.ToString();
+            if (day.Length < 2)
             {
-                dt1 = "0" + dt1;
+                day = "0" + day;
             }
-            String dt4 = DateTime.Now.Hour.ToString();
-            if (dt4.Length < 2)
+            String hour = DateTime.Now.Hour.ToString();
+            if (hour.Length < 2)
             {
-                dt4 = "0" + dt4;
+                hour = "0" + hour;
             }
-            String dt5 = DateTime.Now.Minute.ToString();
-            if (dt5.Length < 2)
+            String minute = DateTime.Now.Minute.ToString();
+            if (minute.Length < 2)
             {
-                dt5 = "0" + dt5;
+                minute = "0" + minute;
             }
-            String dt6 = DateTime.Now.Second.ToString();
-            if (dt6.Length < 2)
+            String second = DateTime.Now.Second.ToString();
+            if (second.Length < 2)
             {
-                dt6 = "0" + dt6;
+                second = "0" + second;
             }
 
-            dlg.FileName = "DateTime-" + DateTime.Now.Year.ToString() + dt0 + dt1 + "_" + dt4 + dt5 + dt6 + ".cor";
+            dlg.FileName = "DateTime-" + DateTime.Now.Year.ToString() + month + day + "_" + hour + minute + second + ".cor";
             dlg.Filter = "CALNORA PT Chain Drive Calculation (*.cor)|*.cor";
             if (dlg.ShowDialog() == true)
             {
@@ -3021,9 +3021,9 @@ namespace PTChainCalc
             CarlosAg.ExcelXmlWriter.DataType dtStr = CarlosAg.ExcelXmlWriter.DataType.String;
             CarlosAg.ExcelXmlWriter.DataType dtInt = CarlosAg.ExcelXmlWriter.DataType.Number;
             vMessages.RowFilter = "id = 89";
-            string strMP = vMessages[0]["txt"].ToString();
+            string strRpm = vMessages[0]["txt"].ToString();
             vMessages.RowFilter = "id = 90";
-            string strWarning = vMessages[0]["txt"].ToString();
+            string strTeeth = vMessages[0]["txt"].ToString();
             
             for (int b = 0; b < vTypes.Count; b++)
             {
@@ -3053,7 +3053,7 @@ namespace PTChainCalc
                     row = sheet.Table.Rows.Add();
                     row.Cells.Add(new CarlosAg.ExcelXmlWriter.WorksheetCell(vChainSubTypes[a]["name"].ToString().Replace("(", " ").Replace(")", " ") + "mm   KW", dtStr, "sBold"));
                     row = sheet.Table.Rows.Add();
-                    row.Cells.Add(new CarlosAg.ExcelXmlWriter.WorksheetCell(strMP + "\\" + strWarning, dtStr, "sBold"));
+                    row.Cells.Add(new CarlosAg.ExcelXmlWriter.WorksheetCell(strRpm + "\\" + strTeeth, dtStr, "sBold"));
                     DataTable dt = new DataTable();
                     int c = 1;
                     for (int d = int.Parse(tbTeethRangeMin.Text); d <= int.Parse(tbTeethRangeMax.Text); d = d + int.Parse(tbTeethRangeStep.Text))
@@ -3066,10 +3066,10 @@ namespace PTChainCalc
                     DataRow dr = dt.NewRow();
                     dt.Rows.Add(dr);
                     Boolean skip = false;
-                    int fSize = 0;
+                    int columnCount = 0;
                     for (int d = int.Parse(tbTeethRangeMin.Text); d <= int.Parse(tbTeethRangeMax.Text); d = d + int.Parse(tbTeethRangeStep.Text))
                     {
-                        fSize++;
+                        columnCount++;
                     }
                     chainNumOfStrands = Calculation.Calculation.CAprox(vTypes[b]["MultipleStrand"].ToString(), Utilities.Utilities.ConvertToDouble(vChainSubTypes[a]["numrows"].ToString()), false);
                     for (int z = int.Parse(tbSpeedRangeMin.Text); z <= int.Parse(tbSpeedRangeMax.Text); z = z + int.Parse(tbSpeedRangeStep.Text))
@@ -3203,10 +3203,10 @@ namespace PTChainCalc
                                     }
                                 }
                                 //omezeni je nezbytne pro rovnolezito
-                                if (c == fSize)
+                                if (c == columnCount)
                                 {
-                                    if (dt.Rows[0]["c" + fSize] != null && dt.Rows[0]["c" + fSize].ToString() != "")
-                                        if (k < Utilities.Utilities.ConvertToDouble(dt.Rows[0]["c" + fSize].ToString()))
+                                    if (dt.Rows[0]["c" + columnCount] != null && dt.Rows[0]["c" + columnCount].ToString() != "")
+                                        if (k < Utilities.Utilities.ConvertToDouble(dt.Rows[0]["c" + columnCount].ToString()))
                                         {
                                             skip = true;
                                         }
@@ -3233,11 +3233,11 @@ namespace PTChainCalc
 
         private void saveBook(CarlosAg.ExcelXmlWriter.Workbook book)
         {
-            String a = AppDomain.CurrentDomain.BaseDirectory + "PTChainsPowerCoefficients.xls";
+            String path = AppDomain.CurrentDomain.BaseDirectory + "PTChainsPowerCoefficients.xls";
             bool fileStatus = false;
             try
             {
-                book.Save(a);
+                book.Save(path);
                 fileStatus = true;
             }
             catch (Exception err)
@@ -3249,7 +3249,7 @@ namespace PTChainCalc
 
             if (fileStatus)
             {
-                System.Diagnostics.Process.Start(a);
+                System.Diagnostics.Process.Start(path);
             }
         }
     }

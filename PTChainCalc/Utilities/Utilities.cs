@@ -41,7 +41,7 @@ namespace PTChainCalc.Utilities
             return s == null || s.Trim().Length == 0;
         }
 
-        public static bool isEmptyArrayList(ArrayList list)
+        public static bool isNonEmptyArrayList(ArrayList list)
         {
             return list != null && list.Count > 0;
         }
