@@ -30,8 +30,7 @@ namespace PTChainCalc.Calculation
             // Only the first table of the result is used. A query that returns no result set makes
             // Tables[0] throw.
             dadap.Fill(recordset);
-            DataView view = recordset.Tables[0].DefaultView;
-            return view;
+            return recordset.Tables[0].DefaultView;
         }
 
         /// <summary>
@@ -44,7 +43,7 @@ namespace PTChainCalc.Calculation
         {
             // Parses a list of the form "x1;y1;x2;y2;..." into parallel arrays, then interpolates.
             // Both arrays hold at most 99 pairs, because index 0 is reserved.
-            string string1;
+            string list;
             double[] x = new double[100];
             double[] y = new double[100];
             int i = 0;
@@ -55,23 +54,23 @@ namespace PTChainCalc.Calculation
             }
             // A trailing separator is appended so that the last value is also flushed by the
             // semicolon branch.
-            string1 = InputList + SEMICOLON;
+            list = InputList + SEMICOLON;
             double Input;
-            int p;
+            int tokenLength;
             int n = 1;
             int m = 1;
-            p = 0;
+            tokenLength = 0;
             // Slot 0 is fixed at (0,0), so every curve is anchored at the origin. Parsed pairs
             // start at index 1.
             x[0] = 0;
             y[0] = 0;
-            for (i = 0; i < string1.Length; i++)
+            for (i = 0; i < list.Length; i++)
             {
-                if (SEMICOLON.Equals(string1.Substring(i, 1)))
+                if (SEMICOLON.Equals(list.Substring(i, 1)))
                 {
-                    // p counts the characters since the last separator, so this substring is the
-                    // token just ended.
-                    Input = Utilities.Utilities.ConvertToDouble(string1.Substring(i - p, p));
+                    // tokenLength counts the characters since the last separator, so this substring is
+                    // the token just ended.
+                    Input = Utilities.Utilities.ConvertToDouble(list.Substring(i - tokenLength, tokenLength));
                     // n and m alternate. When they are equal the token is an x value and n
                     // advances. Otherwise it is the matching y value and m catches up with n. For
                     // "1;10;2;20": x[1]=1, y[1]=10, x[2]=2, y[2]=20, m=3.
@@ -85,11 +84,11 @@ namespace PTChainCalc.Calculation
                         y[m] = Input;
                         m = n;
                     }
-                    p = 0;
+                    tokenLength = 0;
                 }
                 else
                 {
-                    p = p + 1;
+                    tokenLength = tokenLength + 1;
                 }
             }
             // After parsing, m is one past the last pair index, so Linear gets m - 1 as its last
@@ -354,8 +353,7 @@ namespace PTChainCalc.Calculation
             double a = 2 * cd / pitch + (driver + driven) / 2 + Math.Pow((driven - driver) / (2 * Math.PI), 2) * pitch / cd;
             // Adding 0.5 before truncating rounds half up for positive values. For example, 101.5
             // becomes 102.
-            double d = Math.Truncate(a + 0.5);
-            oChLinks = d;
+            oChLinks = Math.Truncate(a + 0.5);
             return oChLinks;
         }
 
@@ -790,12 +788,12 @@ namespace PTChainCalc.Calculation
         /// Optional strand-count filter for isCALNORASprockets. A value of 0 means any of 1–3
         /// strands.
         /// </summary>
-        private static int h;
+        private static int numRowsFilter;
 
         public static int numRows
         {
-            get { return h; }
-            set { h = value; }
+            get { return numRowsFilter; }
+            set { numRowsFilter = value; }
         }
 
         /// <summary>

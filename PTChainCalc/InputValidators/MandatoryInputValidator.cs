@@ -148,7 +148,7 @@ namespace PTChainCalc.InputValidators
             return result;
         }
 
-        public static bool ValidateCmbNS(System.Windows.Controls.ComboBox cmbs)
+        public static bool ValidateCmbNS(System.Windows.Controls.ComboBox cmb)
         {
             bool result = true;
             System.Data.DataView messages = Utilities.Utilities.getMessages(PTChainCalc.Properties.Settings.Default.lngId);
@@ -156,29 +156,29 @@ namespace PTChainCalc.InputValidators
             std = messages[0]["txt"].ToString();
             messages.RowFilter = "id=92";
             calc = messages[0]["txt"].ToString();
-            if (cmbs.Text == string.Empty)
+            if (cmb.Text == string.Empty)
             {
                 result = false;
-                cmbs.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 214, 214));
+                cmb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 214, 214));
             }
             else
             {
-                if ((cmbs.Text != std) && (cmbs.Text != calc) && (cmbs.Text != "Standard") && (cmbs.Text != "Calculated"))
+                if ((cmb.Text != std) && (cmb.Text != calc) && (cmb.Text != "Standard") && (cmb.Text != "Calculated"))
                 {
                     try
                     {
-                        int myValue = Int32.Parse(cmbs.Text);
-                        cmbs.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(0, 0, 0));
+                        int myValue = Int32.Parse(cmb.Text);
+                        cmb.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(0, 0, 0));
                     }
                     catch (Exception)
                     {
                         result = false;
-                        cmbs.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 0));
+                        cmb.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 0));
                     }
                 }
                 else 
                 {
-                    cmbs.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(0, 0, 0));
+                    cmb.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(0, 0, 0));
                 }
             }
             return result;
@@ -240,66 +240,66 @@ namespace PTChainCalc.InputValidators
             return result;
         }
 
-        public static bool ValidateOneComboBox(System.Windows.Controls.ComboBox tb)
+        public static bool ValidateOneComboBox(System.Windows.Controls.ComboBox cmb)
         {
             bool result = true;
-            if (tb.Text == string.Empty)
+            if (cmb.Text == string.Empty)
             {
                 result = false;
-                tb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 214, 214));
+                cmb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 214, 214));
             }
             else
             {
                 try
                 {
-                    if (tb.Text.IndexOf(" - ") > 0)
+                    if (cmb.Text.IndexOf(" - ") > 0)
                     {
-                        double myValue = Utilities.Utilities.ConvertToDouble((tb.Text).Substring(0, (tb.Text.IndexOf(" - "))));
+                        double myValue = Utilities.Utilities.ConvertToDouble((cmb.Text).Substring(0, (cmb.Text.IndexOf(" - "))));
                     }
                     else
                     {
-                        double myValue = Utilities.Utilities.ConvertToDouble(tb.Text);
+                        double myValue = Utilities.Utilities.ConvertToDouble(cmb.Text);
                     }
-                    tb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 255, 255));
+                    cmb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 255, 255));
                 }
                 catch (Exception)
                 {
                     result = false;
-                    tb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 214, 214));
+                    cmb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 214, 214));
                 }
             }
             return result;
         }
 
-        public static bool ValidateOneIntegerComboBox(System.Windows.Controls.ComboBox tb)
+        public static bool ValidateOneIntegerComboBox(System.Windows.Controls.ComboBox cmb)
         {
             bool result = true;
-            if (tb.Text == string.Empty)
+            if (cmb.Text == string.Empty)
             {
                 result = false;
-                tb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 214, 214));
+                cmb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 214, 214));
             }
             else
             {
                 try
                 {
-                    double myValue = Utilities.Utilities.ConvertToDouble(tb.Text);
-                    tb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 255, 255));
+                    double myValue = Utilities.Utilities.ConvertToDouble(cmb.Text);
+                    cmb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 255, 255));
                 }
                 catch(Exception)
                 {
                     result = false;
-                    tb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 214, 214));
+                    cmb.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 214, 214));
                 }
                 try
                 {
-                    int ii = Int32.Parse(tb.Text).ToString().Count();                    
-                    tb.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(0, 0, 0));
+                    int ii = Int32.Parse(cmb.Text).ToString().Count();                    
+                    cmb.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(0, 0, 0));
                 }
                 catch (Exception)
                 {
                     result = false;
-                    tb.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 0));
+                    cmb.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 0));
                 }
                              
             }

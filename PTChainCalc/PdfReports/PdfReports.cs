@@ -360,15 +360,15 @@ namespace PTChainCalc.PdfReports
             // the chain, sprocket 1, bushing 1, sprocket 2 and bushing 2. Each block below adds
             // one cell in both of its branches. An extra or missing add shifts every later block
             // into the wrong place.
-            PdfPTable tow = new PdfPTable(2);
+            PdfPTable outerTable = new PdfPTable(2);
             PdfPTable left = new PdfPTable(2);
             PdfPTable right = new PdfPTable(2);
 
-            int[] ll = { 50, 50 };
+            int[] outerWidths = { 50, 50 };
             int[] rood = { 65, 35 };
-            tow.SetWidths(ll);
-            tow.WidthPercentage = 100;
-            tow.HorizontalAlignment = PdfPCell.ALIGN_LEFT ;
+            outerTable.SetWidths(outerWidths);
+            outerTable.WidthPercentage = 100;
+            outerTable.HorizontalAlignment = PdfPCell.ALIGN_LEFT ;
 
             left = new PdfPTable(1);
             PdfPCell cellb = new PdfPCell();
@@ -386,7 +386,7 @@ namespace PTChainCalc.PdfReports
             cellb.BorderWidth = 0;
             cellb.Image = img;
             left.AddCell(cellb);
-            tow.AddCell(left);
+            outerTable.AddCell(left);
             
             cellb = new PdfPCell();
             left = new PdfPTable (2);
@@ -430,14 +430,14 @@ namespace PTChainCalc.PdfReports
                     cellb.Image = Drw;
                 }
                 left.AddCell(cellb);
-                tow.AddCell(left);
+                outerTable.AddCell(left);
             }
             else
             {
                 left = new PdfPTable(2);
                 v.RowFilter = "id = 31";
                 makeEmptyInnerDataTable(left, chainDsgn, f10, f12, v[0]["txt"].ToString().Replace(":", ""), v);
-                tow.AddCell(left);
+                outerTable.AddCell(left);
             }
 
             right = new PdfPTable(2);
@@ -479,14 +479,14 @@ namespace PTChainCalc.PdfReports
                     cellb.Image = Drw;
                 }
                 right.AddCell(cellb);
-                tow.AddCell(right);
+                outerTable.AddCell(right);
             }
             else
             {
                 right = new PdfPTable(2);
                 v.RowFilter = "id = 42";
                 makeEmptyInnerDataTable(right, sprocket1Dsgn, f10, f12, v[0]["txt"].ToString().Replace(":", ""), v);
-                tow.AddCell(right);
+                outerTable.AddCell(right);
             }
             
             right = new PdfPTable(2);
@@ -525,14 +525,14 @@ namespace PTChainCalc.PdfReports
                     cellb.Image = Drw;
                 }
                 right.AddCell(cellb);
-                tow.AddCell(right);
+                outerTable.AddCell(right);
             }
             else
             {
                 right = new PdfPTable(2);
                 v.RowFilter = "id = 79";
                 makeEmptyInnerDataTable(right, getTaperLock(sprocket1Dsgn, bushing1), f10, f12, v[0]["txt"].ToString().Replace(":", ""), v);
-                tow.AddCell(right);
+                outerTable.AddCell(right);
             }
 
             right = new PdfPTable(2);
@@ -575,14 +575,14 @@ namespace PTChainCalc.PdfReports
                 }
                 
                 right.AddCell(cellb);
-                tow.AddCell(right);
+                outerTable.AddCell(right);
             }
             else
             {
                 right = new PdfPTable(2);
                 v.RowFilter = "id = 49";
                 makeEmptyInnerDataTable(right, sprocket2Dsgn, f10, f12, v[0]["txt"].ToString().Replace(":", ""), v);
-                tow.AddCell(right);
+                outerTable.AddCell(right);
             }
             
             right = new PdfPTable(2);
@@ -621,17 +621,17 @@ namespace PTChainCalc.PdfReports
                     cellb.Image = Drw;
                 }
                 right.AddCell(cellb);
-                tow.AddCell(right);
+                outerTable.AddCell(right);
             }
             else
             {
                 right = new PdfPTable(2);
                 v.RowFilter = "id = 80";
                 makeEmptyInnerDataTable(right, getTaperLock(sprocket2Dsgn, bushing2), f10, f12, v[0]["txt"].ToString().Replace(":", ""), v);
-                tow.AddCell(right);
+                outerTable.AddCell(right);
             }
             
-            doc.Add(tow);                
+            doc.Add(outerTable);                
             writeCopyright(cb, bf, v, "2/2");
             
             doc.Close();
@@ -778,7 +778,7 @@ namespace PTChainCalc.PdfReports
                 reader.Read();
                 // flds is a comma-separated list of tabdata_m column names; each entry is trimmed
                 // before it is used as a reader column name.
-                flds = (string[])reader["flds"].ToString().Split(',');
+                flds = reader["flds"].ToString().Split(',');
             }
             reader.Close();
 
@@ -812,13 +812,13 @@ namespace PTChainCalc.PdfReports
                 for (Int32 i = 2; i <= flds.Length + 1; i++)
                 {
                     nr = datatbl.NewRow();
-                    string c1 = string.Format("TC{0}", i - 1);
-                    string par = flds[i - 2].Trim();
-                    if ((reader[c1] != null) && (reader[par] != null))
+                    string labelColumn = string.Format("TC{0}", i - 1);
+                    string valueColumn = flds[i - 2].Trim();
+                    if ((reader[labelColumn] != null) && (reader[valueColumn] != null))
                     {
                         {
-                            nr["left"] = reader[c1];
-                            nr["right"] = reader[par];
+                            nr["left"] = reader[labelColumn];
+                            nr["right"] = reader[valueColumn];
                             datatbl.Rows.Add(nr);
                         }
                     }
@@ -946,8 +946,8 @@ namespace PTChainCalc.PdfReports
         static PdfPTable makeInnerDataTable(string dsgn, Font f7, Font f9)
         {
             int[] w = { 65, 35 };
-            PdfPTable tun = new PdfPTable(2);
-            tun.SetWidths(w);
+            PdfPTable innerTable = new PdfPTable(2);
+            innerTable.SetWidths(w);
 
             PdfPCell cell = new PdfPCell();
             cell.PaddingBottom = 1;
@@ -955,7 +955,7 @@ namespace PTChainCalc.PdfReports
             cell.Colspan = 2;
             Phrase p1 = new Phrase(dsgn, f9);
             cell.Phrase = p1;
-            tun.AddCell(cell);
+            innerTable.AddCell(cell);
 
             System.Data.DataTable tbl = new System.Data.DataTable();  
             tbl = getDatabaseTable(dsgn);
@@ -967,7 +967,7 @@ namespace PTChainCalc.PdfReports
                 cell.BorderColor = BaseColor.Blue;
                 p1 = new Phrase (tbl.Rows[i]["left"].ToString(), f7);
                 cell.Phrase = p1;
-                tun.AddCell(cell);
+                innerTable.AddCell(cell);
                 
                 cell = new PdfPCell();
                 cell.PaddingBottom = 1;
@@ -975,30 +975,30 @@ namespace PTChainCalc.PdfReports
                 cell.BorderColor = BaseColor.Blue;
                 p1 = new Phrase (tbl.Rows[i]["right"].ToString(), f7);
                 cell.Phrase = p1;
-                tun.AddCell(cell);
+                innerTable.AddCell(cell);
             }
-            return tun;
+            return innerTable;
         }
 
         /// <summary>
         /// Fills a two-column table with the heading, the designation and text 81, each spanning
         /// both columns.
         /// </summary>
-        static void makeEmptyInnerDataTable(PdfPTable tun, string dsgn, Font f10, Font f12, String txt, DataView v)
+        static void makeEmptyInnerDataTable(PdfPTable innerTable, string dsgn, Font f10, Font f12, String txt, DataView v)
         {
             PdfPCell cell = new PdfPCell();
             cell.BorderWidth = 0;
             cell.Colspan = 2;
             Phrase p = new Phrase(txt, f12);
             cell.Phrase = p;
-            tun.AddCell(cell);
+            innerTable.AddCell(cell);
            
             cell = new PdfPCell();
             cell.BorderWidth = 0;
             cell.Colspan = 2;
             p = new Phrase(dsgn, f10);
             cell.Phrase = p;
-            tun.AddCell(cell);
+            innerTable.AddCell(cell);
            
             cell = new PdfPCell();
             cell.BorderWidth = 0;
@@ -1006,7 +1006,7 @@ namespace PTChainCalc.PdfReports
             v.RowFilter = "id = 81";
             p = new Phrase(v[0]["txt"].ToString(), f12);
             cell.Phrase = p;
-            tun.AddCell(cell);
+            innerTable.AddCell(cell);
         }
 
 
