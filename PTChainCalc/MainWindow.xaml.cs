@@ -281,7 +281,7 @@ namespace PTChainCalc
 
 
             if (!CheckForUpdate.CheckForUpdateNeeded)
-                return; // user not want to updatetimer
+                return; // user not want to update
             try
             {
                 //Download server file
@@ -522,13 +522,13 @@ namespace PTChainCalc
 
         #region downloader, readfile
 
-        private void downloadFile(string weburl, string clientfolder)
+        private void downloadFile(string weburl, string clientFile)
         {
-            HttpWebRequest _HttpWReq = (HttpWebRequest)WebRequest.Create(weburl);
-            using (HttpWebResponse _HttpWRes = (HttpWebResponse)_HttpWReq.GetResponse())
-            using (Stream _Resp = _HttpWRes.GetResponseStream())
-            using (FileStream _FW = new System.IO.FileStream(clientfolder, System.IO.FileMode.Create, System.IO.FileAccess.Write))
-                _Resp.CopyTo(_FW);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(weburl);
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (Stream responseStream = response.GetResponseStream())
+            using (FileStream fileStream = new System.IO.FileStream(clientFile, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                responseStream.CopyTo(fileStream);
             GC.Collect();
         }
 

@@ -192,7 +192,7 @@ namespace PTChainCalc
         private void getPowerRatings()
         {
 
-            double K, Q, Temp, PowerRating, C1, C1_max;
+            double K, speed, teeth, PowerRating, C1, C1_max;
 
             int PRS = 15000;
 
@@ -355,12 +355,12 @@ namespace PTChainCalc
 
                         int jj = 1;
 
-                        // Q and Temp are doubles so that Temp / Q below is not integer division.
-                        Q = nb;
+                        // speed and teeth are doubles so that teeth / speed below is not integer division.
+                        speed = nb;
                         for (int tb = int.Parse(tbTeethRangeMin.Text); tb <= int.Parse(tbTeethRangeMax.Text); tb += int.Parse(tbTeethRangeStep.Text))
                         {
 
-                            Temp = tb;
+                            teeth = tb;
 
                             // Types in this list scale pitch from mm to inches; the rest use half
                             // the pitch. Example: pitch 25.4 gives 1 here and 0.5 in the default
@@ -376,13 +376,13 @@ namespace PTChainCalc
                                 case "K":
                                 case "L":
                                 case "M":
-                                    C1 = Utilities.Utilities.ConvertToDouble(vDims[j]["K1"].ToString()) * Math.Pow(Temp, Utilities.Utilities.ConvertToDouble(vTypes[i]["C1"].ToString())) * Math.Pow(Q, Utilities.Utilities.ConvertToDouble(vTypes[i]["C2"].ToString())) * Math.Pow(Utilities.Utilities.ConvertToDouble(vDims[j]["pitch"].ToString()) / 25.4, Utilities.Utilities.ConvertToDouble(vTypes[i]["C3"].ToString()) - Utilities.Utilities.ConvertToDouble(vTypes[i]["C4"].ToString()) * Utilities.Utilities.ConvertToDouble(vDims[j]["pitch"].ToString()) / 25.4) * 0.7454;
-                                    C1_max = 1000 * (Utilities.Utilities.ConvertToDouble(vDims[j]["K2"].ToString()) * Math.Pow(Temp / Q, Utilities.Utilities.ConvertToDouble(vTypes[i]["C5"].ToString())) * Math.Pow(Utilities.Utilities.ConvertToDouble(vDims[j]["pitch"].ToString()) / 25.4, Utilities.Utilities.ConvertToDouble(vTypes[i]["C6"].ToString())) * Math.Pow(PRS / PRS, Utilities.Utilities.ConvertToDouble(vTypes[i]["C4"].ToString()))) * 0.7454;
+                                    C1 = Utilities.Utilities.ConvertToDouble(vDims[j]["K1"].ToString()) * Math.Pow(teeth, Utilities.Utilities.ConvertToDouble(vTypes[i]["C1"].ToString())) * Math.Pow(speed, Utilities.Utilities.ConvertToDouble(vTypes[i]["C2"].ToString())) * Math.Pow(Utilities.Utilities.ConvertToDouble(vDims[j]["pitch"].ToString()) / 25.4, Utilities.Utilities.ConvertToDouble(vTypes[i]["C3"].ToString()) - Utilities.Utilities.ConvertToDouble(vTypes[i]["C4"].ToString()) * Utilities.Utilities.ConvertToDouble(vDims[j]["pitch"].ToString()) / 25.4) * 0.7454;
+                                    C1_max = 1000 * (Utilities.Utilities.ConvertToDouble(vDims[j]["K2"].ToString()) * Math.Pow(teeth / speed, Utilities.Utilities.ConvertToDouble(vTypes[i]["C5"].ToString())) * Math.Pow(Utilities.Utilities.ConvertToDouble(vDims[j]["pitch"].ToString()) / 25.4, Utilities.Utilities.ConvertToDouble(vTypes[i]["C6"].ToString())) * Math.Pow(PRS / PRS, Utilities.Utilities.ConvertToDouble(vTypes[i]["C4"].ToString()))) * 0.7454;
                                     break;
 
                                 default:
-                                    C1 = Utilities.Utilities.ConvertToDouble(vDims[j]["K1"].ToString()) * Math.Pow(Temp, Utilities.Utilities.ConvertToDouble(vTypes[i]["C1"].ToString())) * Math.Pow(Q, Utilities.Utilities.ConvertToDouble(vTypes[i]["C2"].ToString())) * Math.Pow(Utilities.Utilities.ConvertToDouble(vDims[j]["pitch"].ToString()) / 2 / 25.4, Utilities.Utilities.ConvertToDouble(vTypes[i]["C3"].ToString()) - Utilities.Utilities.ConvertToDouble(vTypes[i]["C4"].ToString()) * Utilities.Utilities.ConvertToDouble(vDims[j]["pitch"].ToString()) / 2 / 25.4) * 0.7454;
-                                    C1_max = 1000 * (Utilities.Utilities.ConvertToDouble(vDims[j]["K2"].ToString()) * Math.Pow(Temp / Q, Utilities.Utilities.ConvertToDouble(vTypes[i]["C5"].ToString())) * Math.Pow(Utilities.Utilities.ConvertToDouble(vDims[j]["pitch"].ToString()) / 2 / 25.4, Utilities.Utilities.ConvertToDouble(vTypes[i]["C6"].ToString())) * Math.Pow(PRS / PRS, Utilities.Utilities.ConvertToDouble(vTypes[i]["C4"].ToString()))) * 0.7454;
+                                    C1 = Utilities.Utilities.ConvertToDouble(vDims[j]["K1"].ToString()) * Math.Pow(teeth, Utilities.Utilities.ConvertToDouble(vTypes[i]["C1"].ToString())) * Math.Pow(speed, Utilities.Utilities.ConvertToDouble(vTypes[i]["C2"].ToString())) * Math.Pow(Utilities.Utilities.ConvertToDouble(vDims[j]["pitch"].ToString()) / 2 / 25.4, Utilities.Utilities.ConvertToDouble(vTypes[i]["C3"].ToString()) - Utilities.Utilities.ConvertToDouble(vTypes[i]["C4"].ToString()) * Utilities.Utilities.ConvertToDouble(vDims[j]["pitch"].ToString()) / 2 / 25.4) * 0.7454;
+                                    C1_max = 1000 * (Utilities.Utilities.ConvertToDouble(vDims[j]["K2"].ToString()) * Math.Pow(teeth / speed, Utilities.Utilities.ConvertToDouble(vTypes[i]["C5"].ToString())) * Math.Pow(Utilities.Utilities.ConvertToDouble(vDims[j]["pitch"].ToString()) / 2 / 25.4, Utilities.Utilities.ConvertToDouble(vTypes[i]["C6"].ToString())) * Math.Pow(PRS / PRS, Utilities.Utilities.ConvertToDouble(vTypes[i]["C4"].ToString()))) * 0.7454;
                                     break;
                             }
 
@@ -452,7 +452,7 @@ namespace PTChainCalc
 
                                 // Stored only after both comparisons; storing earlier would
                                 // compare the value with itself.
-                                dtC.Rows[0][jj - 1] = (object)PowerRating;
+                                dtC.Rows[0][jj - 1] = PowerRating;
 
                                 jj++;
                             }
@@ -486,24 +486,24 @@ namespace PTChainCalc
         {
             // Fixed name in the application folder, so each export overwrites the previous file.
             string resultsFileName = AppDomain.CurrentDomain.BaseDirectory + "SKFPTChainsPowerCoefficients.xls";
-            bool fileIsOpen = false;
+            bool saved = false;
 
-            // fileIsOpen is true only when Save succeeded. Any failure shows message 111 and skips
+            // saved is true only when Save succeeded. Any failure shows message 111 and skips
             // opening the file.
             try
             {
                 book.Save(resultsFileName);
-                fileIsOpen = true;
+                saved = true;
             }
             catch
             {
-                fileIsOpen = false;
+                saved = false;
                 vMessages.RowFilter = "id = 111";
 
                 System.Windows.MessageBox.Show(vMessages[0]["txt"].ToString(), Title, MessageBoxButton.OK, MessageBoxImage.Information);
             }
 
-            if (fileIsOpen) System.Diagnostics.Process.Start(resultsFileName);
+            if (saved) System.Diagnostics.Process.Start(resultsFileName);
 
         }
 

@@ -32,12 +32,12 @@ namespace PTChainCalc
         /// </summary>
         private int p = 0, s = 0;
 
-        private double cz;
+        private double sf;
 
         public double SF
         {
-            get { return cz; }
-            set { cz = value; }
+            get { return sf; }
+            set { sf = value; }
         }
         #endregion
 

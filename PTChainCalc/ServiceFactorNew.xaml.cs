@@ -20,11 +20,11 @@ namespace PTChainCalc
         /// Starts at 1, is set to -1 on Cancel, and otherwise is the base factor times every
         /// checked extra factor.
         /// </summary>
-        private double db;
+        private double selectedSF;
         public double SelectedSF
         {
-            get { return db; }
-            set { db = value; }
+            get { return selectedSF; }
+            set { selectedSF = value; }
         }
 
         //local variables, use multi language

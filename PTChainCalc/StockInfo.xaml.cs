@@ -13,7 +13,7 @@ namespace PTChainCalc
     /// </summary>
     public partial class StockInfo : System.Windows.Window
     {
-        string dd;
+        string stockText;
         public StockInfo()
         {
             InitializeComponent();
@@ -40,8 +40,8 @@ namespace PTChainCalc
 
         public string txt
         {
-            get { return dd; }
-            set { dd = value; textBlockStock.Text = value; }
+            get { return stockText; }
+            set { stockText = value; textBlockStock.Text = value; }
         }
     }
 }

@@ -72,7 +72,7 @@ namespace PTChainCalc
             }
 
             OleDbConnection cn = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + System.IO.Path.GetTempPath() + "Q_EDC Stock Chains.xls;Extended Properties='Excel 8.0;HDR=YES;IMEX=1'");
-            DataTable _currentDataTable = new DataTable();
+            DataTable stockTable = new DataTable();
 
             try
             {
@@ -83,7 +83,7 @@ namespace PTChainCalc
 
                 ds = new DataSet();
                 da.Fill(ds);
-                _currentDataTable = ds.Tables[0];
+                stockTable = ds.Tables[0];
                 cn.Close();
             }
             catch (Exception n)
@@ -120,14 +120,14 @@ namespace PTChainCalc
 
             try
             {
-                for (int i = 0; i < _currentDataTable.Rows.Count; i++)
+                for (int i = 0; i < stockTable.Rows.Count; i++)
                 {
                     str = "insert into StockItems (Product, PCC, Qty) values (?, ?, ?)";
 
                     comm = new OleDbCommand(str, conn);
-                    comm.Parameters.AddWithValue("@Product", _currentDataTable.Rows[i][0].ToString());
-                    comm.Parameters.AddWithValue("@PCC", _currentDataTable.Rows[i][1].ToString());
-                    comm.Parameters.AddWithValue("@Qty", _currentDataTable.Rows[i][2].ToString());
+                    comm.Parameters.AddWithValue("@Product", stockTable.Rows[i][0].ToString());
+                    comm.Parameters.AddWithValue("@PCC", stockTable.Rows[i][1].ToString());
+                    comm.Parameters.AddWithValue("@Qty", stockTable.Rows[i][2].ToString());
                     comm.ExecuteNonQuery();
                 }
             }
@@ -174,12 +174,12 @@ namespace PTChainCalc
             e.Handled = true;
         }
 
-        private void downloadFile(string weburl, string clientfolder)
+        private void downloadFile(string weburl, string clientFile)
         {
             HttpWebRequest httpReq = (HttpWebRequest)WebRequest.Create(weburl);
             using (HttpWebResponse httpRes = (HttpWebResponse)httpReq.GetResponse())
             using (Stream resStream = httpRes.GetResponseStream())
-            using (FileStream fs = new FileStream(clientfolder, FileMode.Create, FileAccess.Write))
+            using (FileStream fs = new FileStream(clientFile, FileMode.Create, FileAccess.Write))
                 resStream.CopyTo(fs);
             GC.Collect();
         }

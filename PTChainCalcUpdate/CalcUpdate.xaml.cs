@@ -89,12 +89,12 @@ namespace PTChainCalcUpdate
             }
         }
 
-        private void downloadFile(string weburl, string clientfolder)
+        private void downloadFile(string weburl, string clientFile)
         {
             HttpWebRequest wrGETURL = (HttpWebRequest)WebRequest.Create(weburl);
             using (HttpWebResponse myWebResponse = (HttpWebResponse)wrGETURL.GetResponse())
             using (Stream objStream = myWebResponse.GetResponseStream())
-            using (FileStream fs = new FileStream(clientfolder, FileMode.Create, FileAccess.Write))
+            using (FileStream fs = new FileStream(clientFile, FileMode.Create, FileAccess.Write))
                 objStream.CopyTo(fs);
 
             GC.Collect();

@@ -186,11 +186,11 @@ namespace PTChainCalc.Classes
         private static void saveBook(Workbook book)
         {
             // The template is saved with an .xls name, though the writer emits Excel XML.
-            string folderPath = AppDomain.CurrentDomain.BaseDirectory + "SKFPTChainsPowerCoefficients.xls";
+            string filePath = AppDomain.CurrentDomain.BaseDirectory + "SKFPTChainsPowerCoefficients.xls";
             bool saved = false;
             try
             {
-                book.Save(folderPath);
+                book.Save(filePath);
                 saved = true;
             }
             catch (Exception ex) { saved = false; MessageBox.Show(ex.Message); }
@@ -198,7 +198,7 @@ namespace PTChainCalc.Classes
             if (saved)
             {
                 // Opens the file in whatever program the shell links to the extension.
-                Process.Start(folderPath);
+                Process.Start(filePath);
             }
         }
 

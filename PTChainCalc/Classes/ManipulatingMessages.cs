@@ -28,12 +28,12 @@ namespace PTChainCalc.Classes
         ArrayList listForDelete = new ArrayList();
         bool dataInserted;
         bool updateStarted;
-        bool corr;
+        bool forceUpdate;
         #endregion
 
-        public ManipulatingMessages(bool correct)
+        public ManipulatingMessages(bool force)
         {
-            corr = correct;
+            forceUpdate = force;
             Thread thread = new Thread(() =>
             {
                 try { StartUpdate(); }
@@ -76,7 +76,7 @@ namespace PTChainCalc.Classes
                 return;
             }
 
-            if (CheckVersion(appVersion, PTChainCalc.Properties.Settings.Default.lngId) || corr)
+            if (CheckVersion(appVersion, PTChainCalc.Properties.Settings.Default.lngId) || forceUpdate)
             {
                 localIDs = GetLocal_Ids();
                 serverIDs = GetAppLngMessageIdList();
@@ -90,7 +90,7 @@ namespace PTChainCalc.Classes
                 }
                 else
                 {
-                    DoIds(localIDs, serverIDs, listForServer, listForDelete);
+                    CompareIds(localIDs, serverIDs, listForServer, listForDelete);
 
                     ArrayList listForDownload = new ArrayList();
                     WebServiceData wsData = new WebServiceData();
@@ -301,7 +301,7 @@ namespace PTChainCalc.Classes
         /// <summary>
         /// compare local ids with server ids, to give server list for send for update/add and list for delete
         /// </summary>
-        private void DoIds(ArrayList localIds, ArrayList serverIds, ArrayList listForServer, ArrayList listForDelete)
+        private void CompareIds(ArrayList localIds, ArrayList serverIds, ArrayList listForServer, ArrayList listForDelete)
         {
             for (int i = 0; i < localIds.Count; i++)
             {
@@ -401,13 +401,13 @@ namespace PTChainCalc.Classes
             return path;
         }
 
-        private void DownloadFile(String webUrl, String clientFolder)
+        private void DownloadFile(String webUrl, String clientFile)
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(webUrl);
 
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             using (Stream stream = response.GetResponseStream())
-            using (FileStream fstream = new FileStream(clientFolder, FileMode.Create, FileAccess.Write))
+            using (FileStream fstream = new FileStream(clientFile, FileMode.Create, FileAccess.Write))
                 stream.CopyTo(fstream);
         }
 
